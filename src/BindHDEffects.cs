@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Bound to the HD effects setting.
+/// </summary>
+public class BindHDEffects : BindToSomething {
+	protected override bool evaluate() {
+		return TheGameSettings.inst.showHDEffects;
+	}
+}

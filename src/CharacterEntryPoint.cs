@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class CharacterEntryPoint : MonoBehaviour
+{
+	void Start() {}
+	void Update () {}
+}
