@@ -17,11 +17,11 @@ public class Achievement : MonoBehaviour {
 	
 	public int currentPattern {
 		get {
-			Store s = SaveGame.current.getStore("flags");
+			DataList s = SaveGame.current.getStore("flags");
 			return s.getVal(key,0);
 		}
 		set {
-			Store s = SaveGame.current.getStore("flags");
+			DataList s = SaveGame.current.getStore("flags");
 			s.setVal(key,value);
 		}
 	}
@@ -116,7 +116,7 @@ public class Achievement : MonoBehaviour {
 			return false;
 		} // From save game
 		
-		Store s = SaveGame.current.getStore("flags");
+		DataList s = SaveGame.current.getStore("flags");
 		return (s.getVal(eventID,0) > 0);
 	}
 	
@@ -126,7 +126,7 @@ public class Achievement : MonoBehaviour {
 		if(Social.Active is PlayGamesPlatform) {
 			PlayGamesPlatform.Instance.Events.IncrementEvent(eventID, 1);
 		} else {
-			Store s = SaveGame.current.getStore("flags");
+			DataList s = SaveGame.current.getStore("flags");
 			// Any value from 1 to 254 counts as recorded, because hasEvent only checks for a value
 			// above 0.
 			s.setVal(eventID,UnityEngine.Random.Range(1,255));

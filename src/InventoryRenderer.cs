@@ -64,7 +64,7 @@ public class InventoryRenderer : MonoBehaviour {
 		
 		// The inventory shows only if the scene allows it, the game is in Follow mode and at least
 		// one item is carried.
-		GetComponent<Canvas>().enabled = ( sceneDef.inventory && Game.mode == Game.Mode.Follow && count>0);
+		GetComponent<Canvas>().enabled = ( sceneDef.inventory && Game.mode == Game.Mode.InGame && count>0);
 	}
 
 	private void onInventoryItemChange(Inventory.Item Item, Inventory.Item.Action Action)

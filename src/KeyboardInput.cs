@@ -12,7 +12,7 @@ public class KeyboardInput : InputManager {
 		if (paused) return;
 		
 		// Space confirms only outside Follow mode; in Follow mode MouseInput handles Space.
-		if (Game.mode != Game.Mode.Follow && Input.GetKeyUp(KeyCode.Space)){
+		if (Game.mode != Game.Mode.InGame && Input.GetKeyUp(KeyCode.Space)){
 			callOnConfirm();
 		}
 		if (Input.GetKeyUp(KeyCode.Escape)){

@@ -46,14 +46,14 @@ public class Mail {
 	            int icon              = -1,
 	            string[] mbAnswers    = null,
 	            string debugInfo      = "",
-	            string speakerName    = "") {
+	            string speaker        = "") {
 		this.type        = type;        // DIALOG, INFO, PHONE, MAIL
 		this.subjectLID  = subjectLID;  // (Telefon) Name/Nummer, 
 		this.bodyLID     = bodyLID;     // (Telefon) Vollzitat,
 		this.icon        = icon;        // Index auf eine Zahl -> Ikone
 		this.mbAnswers   = mbAnswers;   // hardcoded, erstmal unlokalisiert, von englisch deutsch sageb, weil sonst 3 sprachencodes pro text so ala. "schlüssel suchen"
 		this.debugInfo   = debugInfo;   // debug, für hiero, so wird sie behandelt ohne andere sprache sweb.: "vol3/6/test/dt_01"
-		this.speakerName = speakerName; // statt icon oder band über je einen zusatz? überschreibt jetzt Kopfzeile der Spalte...
+		this.speakerName = speaker;     // statt icon oder band über je einen zusatz? überschreibt jetzt Kopfzeile der Spalte...
 		
 		// Only logged, the mail is still created; the check is case-sensitive, so "dialog" passes
 		// without answers.

@@ -127,7 +127,7 @@ public class MouseInput : InputManager {
 				wasDragging=null;
 			}
 		
-		} else if (Game.mode!=Game.Mode.Follow){
+		} else if (Game.mode!=Game.Mode.InGame){
 			if(Game.props!=null){
 				if (Game.mode == Game.Mode.Cinematic){
 					current = Game.props.getPointerByName("cutscene", string.Empty);

@@ -121,7 +121,7 @@ public class PlayerShortcut : Touchable {
 			float d = Vector3.Distance(Character.player.transform.position, center);
 			canClick =
 				Features.active.playerShortcut.enabled &&
-				Game.mode == Game.Mode.Normal &&
+				Game.mode == Game.Mode.InGame &&
 				!ScreenFader.isFading &&
 				!SaveGame.isLoading &&
 				unlocked && 

@@ -54,8 +54,8 @@ public class SelectableFeatureListItem : MonoBehaviour {
 	public void Refresh()
 	{
 		gameObject.SetActive (fCache.isInstalled);
-		GetComponentInChildren<CheckboxSprite> ().isChecked = fCache.enabled;
-		GetComponentInChildren<Text> ().text = Lang.get ("menu.enableFeature").Replace ("%1", Lang.get (LID));
+		GetComponentInChildren<CheckboxSprite> (true).isChecked = fCache.enabled;
+		GetComponentInChildren<Text> (true).text = Lang.get ("menu.enableFeature").Replace ("%1", Lang.get (LID));
 	}
 
 	public static void RefreshAll()

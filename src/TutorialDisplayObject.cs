@@ -14,7 +14,7 @@ public class TutorialDisplayObject : MonoBehaviour {
 	/// </summary>
 	private State _state = State.Created;									// current state of the tutorial display
 	public bool hideOnStart = true;											// runtime hide on Start()
-	public List<Game.Mode> showInModes = new List<Game.Mode>(new Game.Mode[] {Game.Mode.Normal});  // is only visible in these modes
+	public List<Game.Mode> showInModes = new List<Game.Mode>(new Game.Mode[] {Game.Mode.InGame});  // is only visible in these modes
 
 	protected bool _isRendering = true;										// actual relevance
 

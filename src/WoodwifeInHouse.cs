@@ -29,13 +29,13 @@ public class WoodwifeInHouse : FeaturedTouchablePointOfInterest {
 	
 	public static bool isAwoken {
 		get {
-			Store s = SaveGame.current.getStore("woowi");
+			DataList s = SaveGame.current.getStore("woowi");
 			return s.getVal("awoke",false);
 		}
 		// Writing this also switches the free-roaming wife controller on or off. It finds that
 		// controller each time, so one must be in the scene.
 		set {
-			Store s = SaveGame.current.getStore("woowi");
+			DataList s = SaveGame.current.getStore("woowi");
 			s.setVal("awoke",value);
 			
 			// enable/disable second woodwife controller
@@ -79,7 +79,7 @@ public class WoodwifeInHouse : FeaturedTouchablePointOfInterest {
 	/// A line ID ending in "p" is spoken by the player and any other by the wife.
 	/// </summary>
 	private Mail say(string bodyLID) {
-		return SaveGame.current.add(new Mail("info",string.Empty,bodyLID,speakerName:(bodyLID.EndsWith("p") ? "Player" : wife.name)));
+		return SaveGame.current.add(new Mail("info",string.Empty,bodyLID,speaker:(bodyLID.EndsWith("p") ? "Player" : wife.name)));
 	}
 	
 	// Callback: Player path end

@@ -10,7 +10,7 @@ public class WoodwifeInHouseFree : FeaturedTouchablePointOfInterest {
 	}
 
 	private Mail say(string bodyLID) {
-		return SaveGame.current.add(new Mail("info",string.Empty,bodyLID,speakerName:(bodyLID.EndsWith("p") ? "Player" : GetComponent<Character>().name)));
+		return SaveGame.current.add(new Mail("info",string.Empty,bodyLID,speaker:(bodyLID.EndsWith("p") ? "Player" : GetComponent<Character>().name)));
 	}
 	
 	public override void onClick() {

@@ -18,9 +18,9 @@ namespace UnityEngine
 		public GameObject(string name, params Type[] components) {
 			this.name = name;
 			scene = Engine.sceneForNewObjects;
-			addComponentInternal(typeof(Transform));
+			addComponentInternal(Array.IndexOf(components, typeof(RectTransform)) >= 0 ? typeof(RectTransform) : typeof(Transform));
 			Engine.register(this);
-			foreach (Type t in components) AddComponent(t);
+			foreach (Type t in components) if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
 		}
 
 		internal GameObject(string name, bool rectTransform) {
@@ -53,6 +53,21 @@ namespace UnityEngine
 		}
 
 		public Component AddComponent(Type type) {
+			// A RectTransform takes the place of the plain Transform, as in the engine.
+			if (type == typeof(RectTransform) && !(transform is RectTransform)) {
+				Transform old = transform;
+				RectTransform rt = (RectTransform)Activator.CreateInstance(type, true);
+				rt._gameObject = this;
+				rt.localPosition = old.localPosition;
+				rt.localRotation = old.localRotation;
+				rt.localScale = old.localScale;
+				rt._parent = old._parent;
+				rt.children.AddRange(old.children);
+				foreach (Transform child in old.children) child._parent = rt;
+				if (old._parent != null) old._parent.children[old._parent.children.IndexOf(old)] = rt;
+				components[0] = rt;
+				return rt;
+			}
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true)) {
 				if (GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
 			}

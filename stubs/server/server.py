@@ -96,6 +96,8 @@ def main():
         raise KeyboardInterrupt
 
     signal.signal(signal.SIGTERM, stop)
+    # Also when started in the background, where the shell leaves SIGINT ignored.
+    signal.signal(signal.SIGINT, stop)
     print("Listening on 127.0.0.1:%d" % args.port, flush=True)
     try:
         server.serve_forever()
