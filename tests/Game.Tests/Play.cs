@@ -4,6 +4,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 using Xunit;
@@ -23,6 +24,16 @@ public class Play : IDisposable
 		try { Directory.Delete(Home, true); } catch (IOException) { }
 	}
 
+	/// <summary>The checkout this test was built from.</summary>
+	public static string RepoRoot {
+		get {
+			foreach (AssemblyMetadataAttribute a in typeof(Play).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>()) {
+				if (a.Key == "RepoRoot") return Path.GetFullPath(a.Value);
+			}
+			return null;
+		}
+	}
+
 	public string DataPath { get { return Path.Combine(Home, ".local", "share", "AdventureGame"); } }
 
 	/// <summary>Starts the host, types the commands, and returns all it printed once it ends.</summary>
@@ -34,7 +45,7 @@ public class Play : IDisposable
 		psi.UseShellExecute = false;
 		psi.Environment["HOME"] = Home;
 		psi.Environment.Remove("XDG_DATA_HOME");
-		psi.Environment["PATH"] = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../stubs/bin")) + ":" + Environment.GetEnvironmentVariable("PATH");
+		psi.Environment["PATH"] = Path.Combine(RepoRoot, "stubs", "bin") + ":" + Environment.GetEnvironmentVariable("PATH");
 		if (Proxy != null) psi.Environment["http_proxy"] = Proxy;
 		else psi.Environment.Remove("http_proxy");
 		using (Process p = Process.Start(psi)) {
