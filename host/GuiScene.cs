@@ -11,7 +11,7 @@ public static class GuiScene
 	/// <summary>Every item key the scripts use.</summary>
 	public static readonly string[] ItemKeys = {
 		"glass", "glassFreshwater", "glassB1", "glassB2", "glassB3", "glassB4", "glassB5",
-		"poker", "pokerHot", "goldbug", "stick", "skull", "chestnut", "zwille", "zwillStone"
+		"poker", "pokerHot", "goldbug", "stick", "skull", "chestnut", "zwille", "stone", "zwillStone"
 	};
 
 	public static void Build() {
@@ -39,10 +39,14 @@ public static class GuiScene
 			items[key] = iir;
 		}
 		ir.compositionRules = new List<InventoryRenderer.CompositionRule>();
-		ir.compositionRules.Add(Rule(items["zwille"], items["zwillStone"], false, items["zwille"]));
+		ir.compositionRules.Add(Rule(items["stone"], items["zwille"], false, items["zwillStone"]));
 
 		// dialogue, overlays and chapter titles
-		Mails("DialogRenderer", new string[] { "info", "sys" }, 0, -250, 0);
+		Mails("DialogRenderer", new string[] { "info" }, 0, -250, 0);
+		// System messages come translated already, with a path or a time as their body.
+		MailRenderer sys = Mails("SystemRenderer", new string[] { "sys" }, 0, -250, 0);
+		sys.translateBody = false;
+		sys.translateSubject = false;
 		Mails("OverlayRenderer", new string[] { "over", "letter" }, 0, 0, 0);
 		Mails("ChapterRenderer", new string[] { "chapter" }, 0, 100, 3);
 
@@ -79,7 +83,7 @@ public static class GuiScene
 		return rule;
 	}
 
-	static void Mails(string name, string[] types, float x, float y, float autoHide) {
+	static MailRenderer Mails(string name, string[] types, float x, float y, float autoHide) {
 		GameObject go = Ui.Canvas(name);
 		MailRenderer mr = go.AddComponent<MailRenderer>();
 		mr.typeFilter = types;
@@ -93,6 +97,7 @@ public static class GuiScene
 		mr.openSound = Ui.Clip("mailOpen");
 		mr.closeSound = Ui.Clip("mailClose");
 		mr.speechBubble = Ui.Blank("speechBubble");
+		return mr;
 	}
 
 	static GameObject DeathCloudPrefab() {

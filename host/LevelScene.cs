@@ -49,6 +49,9 @@ public static class LevelScene
 		steps.loop = true;
 		steps.playOnAwake = false;
 		fx.AddComponent<CharacterFX>().WalkSound = steps;
+		Persistence kept = player.gameObject.AddComponent<Persistence>();
+		kept.serialize.Position = true;
+		kept.serialize.Rotation = true;
 
 		FeaturedTouchablePointOfInterest chest = Hotspot("Chest", new Vector3(3, 0.5f, 0.5f), "guid-chest");
 		chest.getItemKey = "poker";
@@ -61,6 +64,8 @@ public static class LevelScene
 		sign.addMails = new List<Mail> { new Mail("letter", "level.signTitle", "level.sign", -1) };
 		chest.followUps.Add(sign);
 		sign.enabled = false;
+		Hotspot("Bush", new Vector3(3, 0.5f, 2), "guid-bush").getItemKey = "zwille";
+		Hotspot("Rocks", new Vector3(1, 0.5f, 2), "guid-rocks").getItemKey = "stone";
 
 		Character zombie = Walker("Zombie", new Vector3(-3, 0, -3), false, 3);
 		zombie.weaponID = "claw";
@@ -73,6 +78,9 @@ public static class LevelScene
 		GameObject stain = Ui.Obj("DeathStain", prefabs.transform);
 		stain.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Standard"));
 		enemy.deathStain = stain;
+		Persistence zombieKept = zombie.gameObject.AddComponent<Persistence>();
+		zombieKept.serialize.Enabled = true;
+		zombieKept.serialize.Position = true;
 		GameObject node = Ui.Obj("ZombieNode", null);
 		node.transform.position = new Vector3(-3, 0, -4);
 		enemy.enableNodesOnDeath.Add(node.AddComponent<NavNode>());
@@ -87,6 +95,7 @@ public static class LevelScene
 		pp.entryPoint = "PortalExit";
 		pp.useCollisionTrigger = false;
 		pp.offset = new Vector3(-1, -0.5f, 0);
+		LevelExtras.Build();
 	}
 
 	static Camera Cam(string name, Vector3 pos, float pitch, float yaw) {

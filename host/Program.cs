@@ -145,7 +145,7 @@ public static class Program
 			else if (f != null && f.enabled) {
 				Console.WriteLine("  input " + go.name + " \"" + f.text + "\"");
 			}
-			else if (txt != null && txt.enabled && txt.text.Length > 0 && go.GetComponentInParent<Button>() == null) {
+			else if (txt != null && txt.enabled && txt.text.Length > 0 && go.GetComponentInParent<Button>() == null && !EditedAbove(t)) {
 				Console.WriteLine("  text " + go.name + " \"" + txt.text.Replace("\n", " / ") + "\"");
 			}
 		}
@@ -164,6 +164,12 @@ public static class Program
 			Console.WriteLine("  enemy " + e.name + " at " + e.transform.position + ", health " + c.health);
 		}
 		Console.WriteLine("  camera: " + (Camera.main != null ? Camera.main.name : "none") + ", cursor: " + (Cursor.current != null ? Cursor.current.name : "system"));
+	}
+
+	/// <summary>True when an enabled input field above shows its own text instead.</summary>
+	static bool EditedAbove(Transform t) {
+		InputField f = t.parent != null ? t.parent.GetComponent<InputField>() : null;
+		return f != null && f.enabled;
 	}
 
 	/// <summary>True when a disabled Canvas above hides the element.</summary>

@@ -51,7 +51,7 @@ public class DataUtils {
 		if (Application.isMobilePlatform) {
 			return uniformSlashes(Path.Combine(Path.Combine(Application.persistentDataPath, subdir), filename));
 		} else {
-			return uniformSlashes(Path.Combine(Path.Combine(System.Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory), subdir), filename));
+			return uniformSlashes(Path.Combine(Path.Combine(System.Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory, Environment.SpecialFolderOption.DoNotVerify), subdir), filename));
 		}
 	}
 	

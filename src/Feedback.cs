@@ -94,7 +94,7 @@ public class Feedback {
 		
 			foreach (NetworkInterface nic in NetworkInterface.GetAllNetworkInterfaces()) {
 				System.Net.NetworkInformation.PhysicalAddress address = nic.GetPhysicalAddress();
-				if(address.ToString() != string.Empty) {
+				if(address.ToString().Trim('0') != string.Empty) {
 					macAddresses =  address.ToString();
 					return macAddresses;
 				}

@@ -29,6 +29,7 @@ public class SocialNetwork : MonoBehaviour {
 			socialSettingsLink2.interactable = Features.active.socialNetwork;
 		}
 		avatarImage.enabled = Features.active.socialNetwork;
+		if(Features.active.socialNetwork) GooglePlayGames.PlayGamesPlatform.Activate ();
 		if(Features.active.socialNetwork) restoreLastSignIn ();
 	}
 

@@ -220,6 +220,7 @@ namespace UnityEngine
 			Transform t = go.transform;
 			Transform st = source.transform;
 			copyFields(st, t);
+			t._gameObject = go;
 			t.children.Clear();
 			t._parent = null;
 			if (parent != null) {
