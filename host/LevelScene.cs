@@ -33,6 +33,7 @@ public static class LevelScene
 		Entry("Clearing", new Vector3(2, 0, 0.5f));
 		Entry("Camp", new Vector3(-2.5f, 0, -2));
 		Entry("PortalExit", new Vector3(4, 0, -4));
+		Entry("Lookout", new Vector3(8, 0, 8));
 
 		Character player = Walker("Player", new Vector3(0, 0, 0), true, 5);
 		player.gameObject.AddComponent<PlayerTouchable>().healingSound = Ui.Clip("healing");

@@ -34,6 +34,8 @@ public class CA_SyncPosition : CutsceneAction
 
     protected void OnTweenComplete()
     {
-        this.done = true;
+        // The message reaches every action on the cutscene's object; only the running one ends.
+        if (GetComponent<Cutscene>().currentAction == this)
+            this.done = true;
     }
 }

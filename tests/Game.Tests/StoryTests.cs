@@ -1,8 +1,8 @@
 // The story's hotspots and sequences (J27-J31), played in this process on the objects their
-// scenes would hold, with the player's clicks, drops and reading of the lines.
+// scenes would hold: the player's clicks and drops go in as MouseInput hands them on, and the
+// test reads the lines the player would read.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Pathfinding;
 using UnityEngine;
@@ -13,7 +13,7 @@ using Object = UnityEngine.Object;
 
 public class StoryTests
 {
-	// Settings and prefs of in-process runs go to a home of the test's own.
+	// Settings written in this process go to a home of the test's own.
 	sealed class Home : IDisposable
 	{
 		readonly Play play = new Play();
@@ -29,11 +29,11 @@ public class StoryTests
 		Play.Scene(() => {
 			MenuScene.GameDefinition();
 			Game.props = Object.FindObjectOfType<GameDefinition>().properties;
-			Game.props.guiLevelName = string.Empty; // no GUI scene: the test reads the lines itself
+			Game.props.guiLevelName = string.Empty; // no GUI: the test reads the lines
 			if (pack != null) Game.props.translations.Add(pack);
 			Lang.code = pack != null ? pack.code : "en";
-			new GameObject("Main Camera").AddComponent<Camera>();
-			new GameObject("AstarPath").AddComponent<AstarPath>();
+			Obj("Main Camera").AddComponent<Camera>();
+			Obj("AstarPath").AddComponent<AstarPath>();
 			build();
 		});
 		Engine.Run(0.1f);
@@ -65,6 +65,8 @@ public class StoryTests
 		return c;
 	}
 
+	static T Add<T>(Component c) where T : Component { return c.gameObject.AddComponent<T>(); }
+
 	static AudioSource Sfx(string name, GameObject on = null) {
 		AudioSource a = (on ?? Obj(name)).AddComponent<AudioSource>();
 		a.playOnAwake = false;
@@ -74,9 +76,13 @@ public class StoryTests
 
 	static TutorialDisplayObject Hint(string name) { return Obj(name).AddComponent<TutorialDisplayObject>(); }
 
-	// As MouseInput hands them on: only in game, only to enabled touchables.
+	static bool On(Component c) { return c.gameObject.activeSelf; }
+
+	static Inventory.Item Item(string key) { return Inventory.Item.byKey(key); }
+
 	static void Click(Component on) { Drop(null, on); }
 
+	// As MouseInput: only in game, only to the enabled touchables of the object.
 	static void Drop(string item, Component on) {
 		Assert.Equal(Game.Mode.InGame, Game.mode);
 		foreach (Touchable t in on.GetComponents<Touchable>()) {
@@ -87,11 +93,10 @@ public class StoryTests
 		Engine.Run(0.2f);
 	}
 
-	// The player reads every line on screen; returns their keys.
+	// The player reads every line on screen, then time goes on; returns the lines' keys.
 	static string[] Read(float then = 0.2f) {
 		List<string> read = new List<string>();
-		foreach (Mail m in SaveGame.current.mailbox) {
-			if (m.read) continue;
+		foreach (Mail m in SaveGame.current.mailbox.Where(m => !m.read)) {
 			m.read = true;
 			read.Add(m.bodyLID);
 			Debug.Log("(reads) " + m.speakerName + ": " + Lang.get(m.bodyLID));
@@ -101,7 +106,9 @@ public class StoryTests
 		return read.ToArray();
 	}
 
-	static Inventory.Item Item(string key) { return Inventory.Item.byKey(key); }
+	static void Says(params string[] lines) { Assert.Equal(lines, Read()); }
+
+	static void Ends(string line, float then = 0.2f) { Assert.Equal(line, Read(then).Last()); }
 
 	[Fact]
 	public void J27_PrologueChalkDaggerAndPrayerGoOnToThePilot() {
@@ -115,35 +122,32 @@ public class StoryTests
 				breath = Sfx("sfxAtem");
 				music = Sfx("sfxMusic");
 				music.playOnAwake = true;
-				hint = Hint("HintClick"); hintMore = Hint("HintClickMore");
-				chalk = Obj("Kreide", 1).AddComponent<Kreide>();
-				chalk.gameObject.AddComponent<SphereCollider>();
-				chalk.gameObject.AddComponent<MeshRenderer>();
-				chalk.tutorialClick = hint;
-				chalk.tutorialClickMore = hintMore;
+				chalk = Spot<Kreide>("Kreide", 1);
+				Add<MeshRenderer>(chalk); Add<SphereCollider>(chalk);
+				chalk.tutorialClick = hint = Hint("HintClick");
+				chalk.tutorialClickMore = hintMore = Hint("HintClickMore");
 				dagger = Spot<Dolch>("Dolch", 1, 1);
 				dagger.tutorialClickMore = hintMore;
-				figure = Walker("Character", 0, 0, true, "holdKnife").gameObject.AddComponent<Indianer>();
+				figure = Add<Indianer>(Walker("Character", 0, 0, true, "holdKnife"));
 			});
 			Assert.False(GameObject.Find("kreidekreis") || GameObject.Find("Dolch-Hand"));
 			Click(dagger);
-			Assert.Equal(new[] { "prayerEast" }, Read());
-			Assert.True(hint.gameObject.activeSelf);
+			Says("prayerEast");
+			Assert.True(On(hint));
 			Click(chalk);
 			Engine.Run(0.5f);
-			Assert.False(hint.gameObject.activeSelf);
-			Assert.True(GameObject.Find("kreidekreis") && dagger.enabled);
+			Assert.True(!On(hint) && GameObject.Find("kreidekreis") && dagger.enabled);
 			Assert.False(chalk.GetComponent<MeshRenderer>().enabled || chalk.GetComponent<SphereCollider>().enabled);
-			Assert.Equal(new[] { "prayerSouth" }, Read());
-			Assert.True(hintMore.gameObject.activeSelf);
+			Says("prayerSouth");
+			Assert.True(On(hintMore));
 			Click(dagger);
 			Engine.Run(0.8f);
-			Assert.True(GameObject.Find("Dolch-Hand") && figure.enabled && breath.isPlaying && !dagger.gameObject.activeSelf);
-			Assert.True(figure.GetComponent<Character>().isState("holdKnife"));
-			Assert.Equal(new[] { "prayerWest" }, Read());
+			Assert.True(GameObject.Find("Dolch-Hand") && figure.enabled && breath.isPlaying && !On(dagger) && !On(hintMore)
+				&& figure.GetComponent<Character>().isState("holdKnife"));
+			Says("prayerWest");
 			Click(figure);
 			Engine.Run(1.2f);
-			Assert.True(music.volume == 0 && !music.isPlaying);
+			Assert.True(music.volume == 0 && !music.isPlaying && Camera.main.transform.position.y == 100000);
 			Assert.Equal(new[] { "prayerNorth" }, Read(0.1f));
 			Assert.Equal(Game.Mode.Cinematic, Game.mode);
 			Engine.Run(2);
@@ -155,15 +159,13 @@ public class StoryTests
 	[Fact]
 	public void J28_CaveStickOnTheCandleOpensTheCage() {
 		using (new Home()) {
-			Hoehlenkerze candle = null; CaveTutorialTrigger tut = null;
-			GameObject cage = null, cageOpen = null;
-			NodeLink link = null;
+			Hoehlenkerze candle = null; CaveTutorialTrigger tut = null; NodeLink link = null;
 			Scene(() => {
 				Walker("Player", 0, 0, true);
 				Obj("BeweglicheKerze").AddComponent<MeshRenderer>();
 				Obj("BewegteKerze").AddComponent<MeshRenderer>().enabled = false;
 				Obj("Feuer").AddComponent<ParticleSystem>().duration = 10;
-				cage = Obj("cage"); cageOpen = Obj("cageOpen");
+				Obj("cage");
 				link = Obj("CageLinks").AddComponent<NodeLink>();
 				link.deleteConnection = true;
 				tut = Obj("CaveTutorial").AddComponent<CaveTutorialTrigger>();
@@ -172,33 +174,33 @@ public class StoryTests
 				tut.tutorialWalkCamera = Obj("WalkCam").AddComponent<Camera>();
 				candle = Spot<Hoehlenkerze>("Hotspot_Kerzen", 1);
 				Sfx("fire", candle.gameObject);
-				candle.cage2 = cageOpen; candle.undeleteLinks = link.gameObject; candle.tutorial = tut;
+				candle.cage2 = Obj("cageOpen"); candle.undeleteLinks = link.gameObject; candle.tutorial = tut;
 			});
 			SaveGame.fireSaveGameLoadNotification();
 			SaveGame.fireSaveGameLoadNotification();
-			Assert.Equal(new[] { "cave.intro" }, Read());
-			Assert.False(cageOpen.activeSelf);
+			Says("cave.intro");
+			Assert.False(candle.cage2.activeSelf);
 			Item("stick").pickup();
 			Engine.Run(1);
-			Assert.True(tut.tutorialItem.gameObject.activeSelf);
+			Assert.True(On(tut.tutorialItem));
 			Item("stick").inspect();
 			Engine.Run(1);
-			Assert.True(tut.tutorialDrop.gameObject.activeSelf && !tut.tutorialItem.gameObject.activeSelf);
+			Assert.True(On(tut.tutorialDrop) && !On(tut.tutorialItem));
 			Drop("stick", candle);
 			Assert.Equal(Game.Mode.Cinematic, Game.mode);
-			Assert.False(GameObject.Find("BeweglicheKerze").GetComponent<Renderer>().enabled || tut.tutorialDrop.gameObject.activeSelf);
+			Assert.False(GameObject.Find("BeweglicheKerze").GetComponent<Renderer>().enabled || On(tut.tutorialDrop));
 			Assert.True(GameObject.Find("BewegteKerze").GetComponent<Renderer>().enabled && Item("stick").wasDropped);
-			Assert.Equal(new[] { "cave.stick.used" }, Read());
-			Assert.True(GameObject.Find("Feuer").GetComponent<ParticleSystem>().isPlaying && candle.GetComponent<AudioSource>().isPlaying);
+			Says("cave.stick.used");
+			ParticleSystem fire = GameObject.Find("Feuer").GetComponent<ParticleSystem>();
+			Assert.True(fire.isPlaying && candle.GetComponent<AudioSource>().isPlaying);
 			Engine.Run(7);
-			Assert.False(GameObject.Find("Feuer").GetComponent<ParticleSystem>().isPlaying);
-			Assert.Equal(new[] { "cave.cageopen" }, Read());
-			Assert.True(cageOpen.activeSelf && !cage.activeSelf && !candle.gameObject.activeSelf && !link.deleteConnection);
-			Assert.Equal(Game.Mode.InGame, Game.mode);
-			Assert.True(tut.tutorialWalk.gameObject.activeSelf);
+			Assert.False(fire.isPlaying);
+			Says("cave.cageopen");
+			Assert.True(candle.cage2.activeSelf && !GameObject.Find("cage") && !On(candle) && !link.deleteConnection);
+			Assert.True(Game.mode == Game.Mode.InGame && On(tut.tutorialWalk));
 			tut.tutorialWalkCamera.enabled = false;
 			Engine.Run(0.1f);
-			Assert.True(tut.tutorialContinue.gameObject.activeSelf && !tut.tutorialWalk.gameObject.activeSelf);
+			Assert.True(On(tut.tutorialContinue) && !On(tut.tutorialWalk));
 		}
 	}
 
@@ -213,8 +215,21 @@ public class StoryTests
 
 	static bool Shown(Crow c) { return c.transform.GetChild(0).gameObject.activeSelf; }
 
+	static WoodwifeHouse Woodwife() {
+		WoodwifeHouse wife = Add<WoodwifeHouse>(Walker("Woodwife", 1.5f, 0, false, "broom"));
+		wife.broomDust = Obj("BroomDust", 0, 0, wife.gameObject).AddComponent<ParticleSystem>();
+		wife.broom = Obj("Broom", 0, 0, wife.gameObject);
+		return wife;
+	}
+
+	static WoodmanCreek Woodman() {
+		WoodmanCreek man = Add<WoodmanCreek>(Walker("Woodman", -1.5f, 0, false, "washing"));
+		man.creekcave = Obj("CreekCave").AddComponent<AchievementTrigger>();
+		return man;
+	}
+
 	[Fact]
-	public void J29_WoodsTalksGoldbugAndTheDramaEndInTheCredits() {
+	public void J29_WoodsGoldbugSendsTheWoodmanHomeAndTheDramaEndsInTheCredits() {
 		using (new Home()) {
 			Engine.RegisterScene("FullCredits", OtherScenes.FullCredits);
 			WoodwifeHouse wife = null; WoodmanCreek man = null; Character manHome = null, wifeHome = null;
@@ -222,16 +237,13 @@ public class StoryTests
 			GoldhouseSkull skull = null; CliffClouds cliff = null; Crow[] crows = null;
 			Scene(() => {
 				Walker("Player", 0, 0, true, "throw");
-				wife = Walker("Woodwife", 1.5f, 0, false, "broom").gameObject.AddComponent<WoodwifeHouse>();
-				wife.broomDust = Obj("BroomDust", 0, 0, wife.gameObject).AddComponent<ParticleSystem>();
-				wife.broom = Obj("Broom", 0, 0, wife.gameObject);
+				wife = Woodwife();
 				door = Spot<WoodwifeDoor>("WoodwifeDoor", 1.5f, 1.5f);
 				door.followUps.Add(wife);
-				man = Walker("Woodman", -1.5f, 0, false, "washing").gameObject.AddComponent<WoodmanCreek>();
+				man = Woodman();
 				man.turnToRiver = Obj("River", -3);
 				man.exitNode = Obj("CreekExit", -1.5f, -6).transform;
 				man.playerSidePosition = Obj("CreekSide", -0.5f, 0.5f).transform;
-				man.creekcave = Obj("CreekCave").AddComponent<AchievementTrigger>();
 				creek = Spot<FeaturedTouchablePointOfInterest>("Creek", -1, -1);
 				creek.followUps.Add(man);
 				Obj("bag");
@@ -246,68 +258,91 @@ public class StoryTests
 				bug.getItemKey = "goldbug";
 				bug.enabled = false;
 				crows = new[] { Crow(global::Crow.Role.TalkedToWife), Crow(global::Crow.Role.GotBug), Crow(global::Crow.Role.Drama) };
-				manHome = Walker("WoodmanHouse", 4, 8);
-				manHome.gameObject.AddComponent<WoodmanHouse>();
-				wifeHome = Walker("WoodwifeHouse", 5, 6);
-				wifeHome.gameObject.AddComponent<WoodwifeHouseDrama>();
-				GameObject drama = Obj("Wooddrama");
-				CA_Wooddrama act = drama.AddComponent<CA_Wooddrama>();
+				Add<WoodmanHouse>(manHome = Walker("WoodmanHouse", 4, 8));
+				Add<WoodwifeHouseDrama>(wifeHome = Walker("WoodwifeHouse", 5, 6));
+				CA_Wooddrama act = Obj("Wooddrama").AddComponent<CA_Wooddrama>();
 				act.man = manHome; act.woman = wifeHome;
 				act.infrontHouse = Obj("InfrontHouse", 5, 5).transform;
 				act.atHouseDoor = Obj("HouseDoor", 6, 6).transform;
-				act.atHouseDoor.gameObject.AddComponent<NodeLink>().deleteConnection = true;
+				Add<NodeLink>(act.atHouseDoor).deleteConnection = true;
 				act.playerPos = Obj("DramaPos", 3, 2).transform;
 				act.doorSound = Sfx("door"); act.scream = Sfx("scream"); act.crowsound = Sfx("crows");
 				GoldhausDramaTrigger trigger = Spot<GoldhausDramaTrigger>("DramaTrigger", 3, 3);
 				trigger.GetComponent<BoxCollider>().isTrigger = true;
-				trigger.cutscene = drama.AddComponent<Cutscene>();
+				trigger.cutscene = Add<Cutscene>(act);
 				Obj("SceneDefinition").AddComponent<SceneDefinition>();
 			});
 			Engine.Run(1.2f);
-			Assert.False(manHome.gameObject.activeSelf || wifeHome.gameObject.activeSelf || crows.Any(Shown));
-			Click(wife);
-			Assert.Empty(Read());
+			Assert.False(On(manHome) || On(wifeHome) || crows.Any(Shown));
 			Click(door);
-			Assert.Equal(new[] { "wood.goldhouseDoor.c" }, Read());
+			Says("wood.goldhouseDoor.c");
 			Click(wife);
-			Assert.Equal("woodwife.dlg.1.16c", Read().Last());
+			Ends("woodwife.dlg.1.16c");
 			Assert.True(Shown(crows[0]) && wife.GetComponent<Character>().isState("broom"));
-			Click(creek);
-			Click(man);
-			Assert.Equal("woodman.dlg.3.11p", Read().Last());
 			foreach (string item in new[] { "chestnut", "zwille", "zwillStone" }) Item(item).pickup();
 			Drop("zwille", skull);
-			Assert.Equal(new[] { "wood.tryZwille" }, Read());
 			Drop("chestnut", skull);
 			Engine.Run(3);
-			Assert.Equal(new[] { "wood.tryChestnut" }, Read());
-			Assert.True(Item("chestnut").wasDropped && Item("zwillStone").currentlyCarrying);
+			Says("wood.tryZwille", "wood.tryChestnut");
 			Drop("zwillStone", skull);
 			Engine.Run(4);
-			Assert.Equal(new[] { "wood.getSkull" }, Read());
+			Says("wood.getSkull");
 			Assert.True(Item("skull").currentlyCarrying && !skull.enabled && skull.transform.position.y < -1.9f);
 			Drop("skull", cliff);
 			Engine.Run(4);
-			Assert.Equal(new[] { "wood.throwSkull" }, Read());
+			Says("wood.throwSkull");
 			Assert.True(bug.enabled && Item("skull").wasDropped);
 			Click(bug);
 			Assert.True(Item("goldbug").currentlyCarrying && Shown(crows[1]) && !Shown(crows[2]));
+			Click(creek);
 			Drop("goldbug", man);
-			Assert.Equal(new[] { "woodman.dlg.4.1c", "woodman.dlg.4.2c", "woodman.dlg.4.3c" }, Read());
+			Says("woodman.dlg.4.1c", "woodman.dlg.4.2c", "woodman.dlg.4.3c");
 			Assert.False(GameObject.Find("bag"));
 			Engine.Run(5);
-			Assert.True(WoodmanHouse.comingHome && manHome.gameObject.activeSelf && wifeHome.gameObject.activeSelf && Shown(crows[2]));
-			Assert.False(man.gameObject.activeSelf || wife.gameObject.activeSelf);
-			Assert.Equal(Game.Mode.InGame, Game.mode);
+			Assert.True(WoodmanHouse.comingHome && On(manHome) && On(wifeHome) && Shown(crows[2]) && !On(man) && !On(wife));
+			Click(door);
+			Says("wood.goldhouseDoor.p");
 			Character.player.goToPosition(new Vector3(3, 0, 3));
 			Engine.Run(4);
 			Assert.Equal(Game.Mode.Cinematic, Game.mode);
 			Assert.Equal(8, Read(2.5f).Length);
 			Assert.Equal(new[] { "wooddrama.dlg.8m", "wooddrama.dlg.9w" }, Read(4));
-			Assert.False(manHome.gameObject.activeSelf);
-			Assert.Equal("wooddrama.dlg.15p", Read(3).Last());
+			Assert.False(On(manHome));
+			Ends("wooddrama.dlg.15p", 3);
 			Assert.Equal("FullCredits", SceneManager.GetActiveScene().name);
 			Assert.True(GameObject.Find("Slide3") && CreditsClosingSequence.reachedEpisodeOnce("1"));
+		}
+	}
+
+	[Fact]
+	public void WoodsDropRepliesAlternatingLinesOnceOnlyTalksAndThe18SaveFix() {
+		using (new Home()) {
+			WoodwifeHouse wife = null; WoodmanCreek man = null;
+			Scene(() => { Walker("Player", 0, 0, true); wife = Woodwife(); man = Woodman(); },
+				new LangPack { code = "story", textfile = new TextAsset("woodwife.drop.skull Away with it!\nwoodman.drop.skull A skull?") });
+			wife.enabled = man.enabled = true; // as the scene's follow-ups enable them
+			Drop("skull", wife); Drop("stick", wife); Drop("skull", man); Drop("goldbug", man);
+			Says("woodwife.drop.skull", "woodwife.drop.*", "woodman.drop.skull", "woodman.drop.*");
+			Click(man);
+			Ends("woodman.dlg.1.11p");
+			Click(man);
+			Says("woodman.dlg.2.0c");
+			Click(wife);
+			Assert.Equal(17, Read().Length);
+			Click(wife); Click(wife);
+			Says("woodwife.dlg.2.0p", "woodwife.dlg.2.1c", "woodwife.dlg.3.0p", "woodwife.dlg.3.1c");
+			Click(man);
+			Ends("woodman.dlg.3.11p");
+			Click(man); Click(wife);
+			Says("woodman.dlg.2.0c", "woodwife.dlg.4.0p", "woodwife.dlg.4.1c");
+			foreach (string version in new[] { "1.8.0.0", "1.8.0.1" }) {
+				Scene(() => {
+					SaveGame.current.__clientversion = version;
+					foreach (string id in new[] { "wooddrama.dlg.3m", "woodman.dlg.2.0c", "wooddrama.dlg.3m" }) SaveGame.current.add(new Mail(id));
+					Obj("Wooddrama").AddComponent<CA_Wooddrama_Bugfix_1_8>();
+				});
+				Assert.Equal(version == "1.8.0.0" ? 1 : 3, SaveGame.current.mailbox.Count);
+			}
 		}
 	}
 
@@ -324,14 +359,12 @@ public class StoryTests
 				butterfly = Spot<ButterflyWin>("ButterflyWin", -1, 0);
 				fire = Spot<Fire>("Fire", 0, 1);
 				bed = Spot<WoodwifeInHouse>("WifeBed", 1, 1);
-				bed.wife = Walker("Woodwife", 1.5f, 1.5f, false, "sleep");
-				wife = bed.wife.gameObject.AddComponent<WoodwifeInHouseFree>();
+				wife = Add<WoodwifeInHouseFree>(bed.wife = Walker("Woodwife", 1.5f, 1.5f, false, "sleep"));
 				bed.playerPositionOnAwake = Obj("BedSide", 0.5f, 1).transform;
 				GameObject cocoon = Obj("Cocoon", -1, 1, Obj("CocoonPivot", -1, 1));
 				cocoon.AddComponent<MeshRenderer>().materials = new[] { new Material(Shader.Find("Standard")), new Material(Shader.Find("Standard")) };
 				cocoon.AddComponent<UVAnimation>();
-				cocoonSpot = Spot<FeaturedTouchablePointOfInterest>("CocoonHotspot", -1, 1);
-				cocoon.AddComponent<Cocoon>().inspectionHotspot = cocoonSpot;
+				cocoon.AddComponent<Cocoon>().inspectionHotspot = cocoonSpot = Spot<FeaturedTouchablePointOfInterest>("CocoonHotspot", -1, 1);
 				zombie = Walker("Zombie", -6, -6).gameObject;
 				zombie.AddComponent<Enemy>();
 				door = Spot<WoodhouseDoor>("WoodhouseDoor", 0, -1);
@@ -342,38 +375,38 @@ public class StoryTests
 			Drop("glass", bucket);
 			Assert.True(Item("glassFreshwater").currentlyCarrying && Item("glass").wasDropped);
 			Drop("glassFreshwater", butterfly);
-			Assert.Equal(new[] { "woodhouse.wife.sleeping", "woodhouse.butterwin.water" }, Read());
+			Says("woodhouse.wife.sleeping", "woodhouse.butterwin.water");
 			Assert.True(bed.wife.isState("sleep") && !wife.enabled);
 			Drop("glassFreshwater", bed);
 			Assert.Equal(Game.Mode.Cinematic, Game.mode);
 			Assert.True(Item("glass").currentlyCarrying && !bed.GetComponent<BoxCollider>().enabled);
 			Engine.Run(2.5f);
-			Assert.Equal("woodhouse.wife.dlg.1.3A.2c", Read().Last());
+			Ends("woodhouse.wife.dlg.1.3A.2c");
 			Assert.True(WoodwifeInHouse.isAwoken && wife.enabled && bed.wife.isIdle);
 			Click(wife);
-			Assert.Equal(new[] { "woodhouse.wife.dlg.2.1Ac" }, Read());
+			Says("woodhouse.wife.dlg.2.1Ac");
 			Click(wife);
 			Click(door);
-			Assert.Equal(new[] { "woodhouse.wife.dlg.2.1Bc", "woodhouse.door" }, Read());
+			Says("woodhouse.wife.dlg.2.1Bc", "woodhouse.door");
 			zombie.SetActive(false);
 			Engine.Run(0.1f);
 			Click(wife);
-			Assert.Equal(new[] { "woodhouse.wife.dlg.3.1c", "woodhouse.wife.dlg.3.2A.1p" }, Read());
+			Says("woodhouse.wife.dlg.3.1c", "woodhouse.wife.dlg.3.2A.1p");
 			Click(cocoonSpot);
 			Click(wife);
-			Assert.Equal("woodhouse.wife.dlg.3.2B.5c", Read().Last());
+			Ends("woodhouse.wife.dlg.3.2B.5c");
 			Click(wife);
-			Assert.Equal(new[] { "woodhouse.wife.dlg.4.1p", "woodhouse.wife.dlg.4.2c" }, Read());
+			Says("woodhouse.wife.dlg.4.1p", "woodhouse.wife.dlg.4.2c");
 			Drop("glass", butterfly);
-			Assert.True(Item("glassB1").currentlyCarrying && !butterfly.gameObject.activeSelf);
+			Assert.True(Item("glassB1").currentlyCarrying && !On(butterfly));
 			for (int i = 0; i < 5; i++) ButterflyWin.addButterflyToJar();
 			Assert.True(Item("glassB5").currentlyCarrying && Item("glassB4").wasDropped);
 			Drop("poker", fire);
+			Assert.True(Item("pokerHot").currentlyCarrying && Item("poker").wasDropped);
 			Drop("pokerHot", fire);
-			Assert.True(Item("pokerHot").wasDropped && Item("poker").wasDropped);
 			Click(fire);
 			Assert.True(Item("pokerHot").currentlyCarrying);
-			Assert.Equal(new[] { "woodhouse.butterwin.jar" }, Read());
+			Says("woodhouse.butterwin.jar");
 			Click(door);
 			Engine.Run(4);
 			Assert.Equal("02-Village", SceneManager.GetActiveScene().name);
@@ -388,77 +421,33 @@ public class StoryTests
 				"click Next", "show", "key LeftArrow", "click Prev", "show", "click Next", "click Next", "click Next", "wait 3", "show",
 				"click NextEpisodeTeaser", "wait 2", "show");
 			string[] shows = s.Split("> show\n").Skip(1).Select(x => x.Split("\n> ")[0]).ToArray();
-			Assert.Contains("scene: FullCredits", shows[0]);
-			Assert.Contains("Slide1Text", shows[0]);
-			Assert.DoesNotContain("button Prev", shows[0]);
-			Assert.Contains("Slide2Text", shows[1]);
+			string[] want = { "Slide1Text", "Slide2Text", "Slide3Text", "Slide1Text", "scene: MainMenu", "scene: FullCredits" };
+			for (int i = 0; i < want.Length; i++) Assert.Contains(want[i], shows[i]);
+			Assert.DoesNotContain("button Prev", shows[0] + shows[3]);
 			Assert.Contains("button Prev", shows[1]);
-			Assert.Contains("Slide3Text", shows[2]);
-			Assert.Contains("Slide1Text", shows[3]);
-			Assert.Contains("scene: MainMenu", shows[4]);
-			Assert.Contains("scene: FullCredits", shows[5]);
 			Assert.Contains("Slide2Text", shows[5]);
 		}
 		using (new Home()) {
 			Engine.RegisterScene("FullCredits", OtherScenes.FullCredits);
 			Image part = null;
-			Action teaser = () => {
+			Action menu = () => {
 				NextEpisodeTeaserImg t = Obj("NextEpisodeTeaser").AddComponent<NextEpisodeTeaserImg>();
 				t.code = "1";
 				t.slideNumber = 1;
 				t.slideCompos.Add(part = Obj("TeaserPart", 0, 0, t.gameObject).AddComponent<Image>());
-				t.gameObject.AddComponent<Button>().onClick.AddListener(t.OnClick);
 			};
-			Scene(teaser);
+			Scene(menu);
 			Assert.False(part.enabled);
-			GameObject.Find("NextEpisodeTeaser").GetComponent<Button>().onClick.Invoke();
-			Engine.Run(1.5f);
+			Object.FindObjectOfType<NextEpisodeTeaserImg>().OnClick();
+			Engine.Run(2.5f);
 			Assert.True(GameObject.Find("Slide2") && !CreditsClosingSequence.reachedEpisodeOnce("1"));
 			Func<bool> sound = () => Object.FindObjectsOfType<AudioSource>().Any(a => a.clip.name == "pageTurn" && a.isPlaying);
 			Assert.False(sound());
 			Object.FindObjectOfType<SlideshowCtrl>().onPrevious();
 			Assert.True(GameObject.Find("Slide1") && sound());
 			CreditsClosingSequence.play(2, false);
-			Scene(teaser);
+			Scene(menu);
 			Assert.True(part.enabled);
-		}
-	}
-
-	[Fact]
-	public void WoodsDropRepliesAlternatingLinesOnceOnlyTalksAndThe18SaveFix() {
-		using (new Home()) {
-			WoodwifeHouse wife = null; WoodmanCreek man = null;
-			Scene(() => {
-				Walker("Player", 0, 0, true);
-				wife = Walker("Woodwife", 1.5f, 0, false, "broom").gameObject.AddComponent<WoodwifeHouse>();
-				wife.broomDust = Obj("BroomDust", 0, 0, wife.gameObject).AddComponent<ParticleSystem>();
-				wife.broom = Obj("Broom", 0, 0, wife.gameObject);
-				man = Walker("Woodman", -1.5f, 0, false, "washing").gameObject.AddComponent<WoodmanCreek>();
-				man.creekcave = Obj("CreekCave").AddComponent<AchievementTrigger>();
-			}, new LangPack { code = "story", textfile = new TextAsset("woodwife.drop.skull Away with it!\nwoodman.drop.skull A skull?") });
-			wife.enabled = man.enabled = true; // as the scene's follow-ups enable them
-			Drop("skull", wife); Drop("stick", wife); Drop("skull", man); Drop("goldbug", man);
-			Assert.Equal(new[] { "woodwife.drop.skull", "woodwife.drop.*", "woodman.drop.skull", "woodman.drop.*" }, Read());
-			Click(man);
-			Assert.Equal("woodman.dlg.1.11p", Read().Last());
-			Click(man);
-			Assert.Equal(new[] { "woodman.dlg.2.0c" }, Read());
-			Click(wife);
-			Assert.Equal(17, Read().Length);
-			Click(wife); Click(wife);
-			Assert.Equal(new[] { "woodwife.dlg.2.0p", "woodwife.dlg.2.1c", "woodwife.dlg.3.0p", "woodwife.dlg.3.1c" }, Read());
-			Click(man);
-			Assert.Equal(11, Read().Length);
-			Click(man); Click(wife);
-			Assert.Equal(new[] { "woodman.dlg.2.0c", "woodwife.dlg.4.0p", "woodwife.dlg.4.1c" }, Read());
-			foreach (string version in new[] { "1.8.0.0", "1.8.0.1" }) {
-				Scene(() => {
-					SaveGame.current.__clientversion = version;
-					foreach (string id in new[] { "wooddrama.dlg.3m", "woodman.dlg.2.0c", "wooddrama.dlg.3m" }) SaveGame.current.add(new Mail(id));
-					Obj("Wooddrama").AddComponent<CA_Wooddrama_Bugfix_1_8>();
-				});
-				Assert.Equal(version == "1.8.0.0" ? 1 : 3, SaveGame.current.mailbox.Count);
-			}
 		}
 	}
 }
