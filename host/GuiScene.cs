@@ -113,6 +113,13 @@ public static class GuiScene
 		return dc;
 	}
 
+	/// <summary>Anchored and pivoted at its parent's top centre, for lists that grow downwards.</summary>
+	static RectTransform Top(GameObject go) {
+		RectTransform rt = go.GetComponent<RectTransform>();
+		rt.anchorMin = rt.anchorMax = rt.pivot = new Vector2(0.5f, 1);
+		return rt;
+	}
+
 	static void SavegameDialog() {
 		GameObject go = Ui.Canvas("SavegameDialog");
 		SavegameDialogRenderer sdr = go.AddComponent<SavegameDialogRenderer>();
@@ -123,8 +130,10 @@ public static class GuiScene
 		scroll.AddComponent<ScrollRect>();
 		ListMaker2 list = scroll.AddComponent<ListMaker2>();
 		GameObject container = Ui.Rect("SavegameListContainer", scroll.transform, 0, 0, 860, 440);
-		list.container = container.GetComponent<RectTransform>();
-		GameObject proto = Ui.Rect("SavegameItem", container.transform, 0, 180, 840, 80);
+		list.container = Top(container);
+		container.AddComponent<ListLayout>().space = 4;
+		GameObject proto = Ui.Rect("SavegameItem", container.transform, 0, 0, 840, 80);
+		Top(proto);
 		proto.AddComponent<Image>();
 		GameObject label = Ui.Rect("label", proto.transform, -100, 15, 400, 30);
 		label.AddComponent<RawImage>();

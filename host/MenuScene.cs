@@ -65,7 +65,7 @@ public static class MenuScene
 		teaser.AddComponent<Image>();
 		NextEpisodeTeaserImg nt = teaser.AddComponent<NextEpisodeTeaserImg>();
 		nt.slideNumber = 1;
-		nt.code = "EP1";
+		nt.code = "1";
 		teaser.AddComponent<Button>().onClick.AddListener(nt.OnClick);
 		GameObject teaserPart = Ui.Rect("NextEpisodeTeaserPart", teaser.transform, 0, 0, 200, 120);
 		nt.slideCompos.Add(teaserPart.AddComponent<Image>());

@@ -138,6 +138,8 @@ public static class Program
 			Button b = go.GetComponent<Button>();
 			InputField f = go.GetComponent<InputField>();
 			Text txt = go.GetComponent<Text>();
+			RawImage img = go.GetComponent<RawImage>();
+			if (img != null && img.enabled && img.texture != null) Console.WriteLine("  image " + go.name + " " + img.texture.width + "x" + img.texture.height);
 			if (b != null && b.enabled) {
 				Text label = go.GetComponentInChildren<Text>();
 				Console.WriteLine("  button " + go.name + (label != null && label.text.Length > 0 ? " \"" + label.text + "\"" : "") + (b.interactable ? "" : " (disabled)"));

@@ -223,7 +223,7 @@ public class SavegameDialogRenderer : MonoBehaviour {
 				SavegameDialogRenderer.status = Status.confirmed;
 			} else {
 				if (mode == Mode.load)
-					SaveGame.load (item.peek.basename);
+					SavegameDialogRenderer.status = SaveGame.load (item.peek.basename) ? Status.confirmed : Status.canceled;
 			}
 			close ();
 		}

@@ -13,6 +13,7 @@ public class TutPanel : TutorialDisplayObject {
 		foreach(TutorialDisplayObject obj in bind) {
 			if (obj==null) continue;
 			obj.hideOnStart = false;
+			obj.state = state;
 			obj.gameObject.SetActive(isActiveAndEnabled);
 		}
 	}

@@ -78,9 +78,8 @@ public class TutorialDisplayObject : MonoBehaviour {
 		DataList store = savegame.getStore(this, string.Empty);
 		if (read) {
 			try {
-				// Unknown or corrupt stored values are ignored and the current state is kept; the
-				// object's active flag is not refreshed here.
-				_state = (State)System.Enum.Parse(typeof(State), store.getValAsString("state", State.Created.ToString()));
+				// Unknown or corrupt stored values are ignored and the current state is kept.
+				state = (State)System.Enum.Parse(typeof(State), store.getValAsString("state", State.Created.ToString()));
 			} catch {}
 		} else {
 			store.setVal("state", _state.ToString());

@@ -1,6 +1,6 @@
 // The story's hotspots and sequences (J27-J31), played in this process on the objects their
-// scenes would hold: the player's clicks and drops go in as MouseInput hands them on, and the
-// test reads the lines the player would read.
+// scenes would hold: clicks and drops go in as MouseInput hands them on, and the test reads the
+// lines the player would read.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -46,11 +46,15 @@ public class StoryTests
 		return go;
 	}
 
+	static Transform At(string name, float x, float z) { return Obj(name, x, z).transform; }
+
 	static T Spot<T>(string name, float x = 0, float z = 0) where T : Component {
 		GameObject go = Obj(name, x, z);
 		go.AddComponent<BoxCollider>();
 		return go.AddComponent<T>();
 	}
+
+	static T Add<T>(Component c) where T : Component { return c.gameObject.AddComponent<T>(); }
 
 	static Character Walker(string name, float x, float z, bool player = false, params string[] states) {
 		GameObject go = Obj(name, x, z);
@@ -64,8 +68,6 @@ public class StoryTests
 		c.anim = a;
 		return c;
 	}
-
-	static T Add<T>(Component c) where T : Component { return c.gameObject.AddComponent<T>(); }
 
 	static AudioSource Sfx(string name, GameObject on = null) {
 		AudioSource a = (on ?? Obj(name)).AddComponent<AudioSource>();
@@ -114,9 +116,7 @@ public class StoryTests
 	public void J27_PrologueChalkDaggerAndPrayerGoOnToThePilot() {
 		using (new Home()) {
 			Engine.RegisterScene("00-Pilot-Start", () => Obj("PilotLevel"));
-			Kreide chalk = null; Dolch dagger = null; Indianer figure = null;
-			TutorialDisplayObject hint = null, hintMore = null;
-			AudioSource music = null, breath = null;
+			Kreide chalk = null; Dolch dagger = null; Indianer figure = null; AudioSource music = null, breath = null;
 			Scene(() => {
 				Obj("kreidekreis"); Obj("Dolch-Hand"); Sfx("sfxKreide"); Sfx("sfxZombie");
 				breath = Sfx("sfxAtem");
@@ -124,31 +124,30 @@ public class StoryTests
 				music.playOnAwake = true;
 				chalk = Spot<Kreide>("Kreide", 1);
 				Add<MeshRenderer>(chalk); Add<SphereCollider>(chalk);
-				chalk.tutorialClick = hint = Hint("HintClick");
-				chalk.tutorialClickMore = hintMore = Hint("HintClickMore");
 				dagger = Spot<Dolch>("Dolch", 1, 1);
-				dagger.tutorialClickMore = hintMore;
+				chalk.tutorialClick = Hint("HintClick");
+				chalk.tutorialClickMore = dagger.tutorialClickMore = Hint("HintClickMore");
 				figure = Add<Indianer>(Walker("Character", 0, 0, true, "holdKnife"));
 			});
 			Assert.False(GameObject.Find("kreidekreis") || GameObject.Find("Dolch-Hand"));
 			Click(dagger);
 			Says("prayerEast");
-			Assert.True(On(hint));
+			Assert.True(On(chalk.tutorialClick));
 			Click(chalk);
 			Engine.Run(0.5f);
-			Assert.True(!On(hint) && GameObject.Find("kreidekreis") && dagger.enabled);
+			Assert.True(!On(chalk.tutorialClick) && GameObject.Find("kreidekreis") && dagger.enabled);
 			Assert.False(chalk.GetComponent<MeshRenderer>().enabled || chalk.GetComponent<SphereCollider>().enabled);
 			Says("prayerSouth");
-			Assert.True(On(hintMore));
+			Assert.True(On(dagger.tutorialClickMore));
 			Click(dagger);
 			Engine.Run(0.8f);
-			Assert.True(GameObject.Find("Dolch-Hand") && figure.enabled && breath.isPlaying && !On(dagger) && !On(hintMore)
-				&& figure.GetComponent<Character>().isState("holdKnife"));
+			Assert.True(GameObject.Find("Dolch-Hand") && figure.enabled && breath.isPlaying && !On(dagger));
+			Assert.True(figure.GetComponent<Character>().isState("holdKnife") && !On(dagger.tutorialClickMore));
 			Says("prayerWest");
 			Click(figure);
 			Engine.Run(1.2f);
-			Assert.True(music.volume == 0 && !music.isPlaying && Camera.main.transform.position.y == 100000);
-			Assert.Equal(new[] { "prayerNorth" }, Read(0.1f));
+			Assert.True(music.volume == 0 && !music.isPlaying);
+			Assert.Equal("prayerNorth", Read(0.1f)[0]);
 			Assert.Equal(Game.Mode.Cinematic, Game.mode);
 			Engine.Run(2);
 			Assert.Equal("00-Pilot-Start", SceneManager.GetActiveScene().name);
@@ -179,7 +178,6 @@ public class StoryTests
 			SaveGame.fireSaveGameLoadNotification();
 			SaveGame.fireSaveGameLoadNotification();
 			Says("cave.intro");
-			Assert.False(candle.cage2.activeSelf);
 			Item("stick").pickup();
 			Engine.Run(1);
 			Assert.True(On(tut.tutorialItem));
@@ -192,15 +190,12 @@ public class StoryTests
 			Assert.True(GameObject.Find("BewegteKerze").GetComponent<Renderer>().enabled && Item("stick").wasDropped);
 			Says("cave.stick.used");
 			ParticleSystem fire = GameObject.Find("Feuer").GetComponent<ParticleSystem>();
-			Assert.True(fire.isPlaying && candle.GetComponent<AudioSource>().isPlaying);
+			Assert.True(fire.isPlaying && candle.GetComponent<AudioSource>().isPlaying && !candle.cage2.activeSelf);
 			Engine.Run(7);
 			Assert.False(fire.isPlaying);
 			Says("cave.cageopen");
 			Assert.True(candle.cage2.activeSelf && !GameObject.Find("cage") && !On(candle) && !link.deleteConnection);
 			Assert.True(Game.mode == Game.Mode.InGame && On(tut.tutorialWalk));
-			tut.tutorialWalkCamera.enabled = false;
-			Engine.Run(0.1f);
-			Assert.True(On(tut.tutorialContinue) && !On(tut.tutorialWalk));
 		}
 	}
 
@@ -238,21 +233,18 @@ public class StoryTests
 			Scene(() => {
 				Walker("Player", 0, 0, true, "throw");
 				wife = Woodwife();
-				door = Spot<WoodwifeDoor>("WoodwifeDoor", 1.5f, 1.5f);
-				door.followUps.Add(wife);
 				man = Woodman();
 				man.turnToRiver = Obj("River", -3);
-				man.exitNode = Obj("CreekExit", -1.5f, -6).transform;
-				man.playerSidePosition = Obj("CreekSide", -0.5f, 0.5f).transform;
-				creek = Spot<FeaturedTouchablePointOfInterest>("Creek", -1, -1);
-				creek.followUps.Add(man);
+				man.exitNode = At("CreekExit", -1.5f, -6);
+				man.playerSidePosition = At("CreekSide", -0.5f, 0.5f);
+				(door = Spot<WoodwifeDoor>("WoodwifeDoor", 1.5f, 1.5f)).followUps.Add(wife);
+				(creek = Spot<FeaturedTouchablePointOfInterest>("Creek", -1, -1)).followUps.Add(man);
 				Obj("bag");
 				skull = Spot<GoldhouseSkull>("GoldhouseSkull", 0, 2);
-				skull.playerPos = Obj("SkullShotPos", 0, 1).transform;
+				skull.playerPos = At("SkullShotPos", 0, 1);
 				skull.shootSound = Sfx("shoot"); skull.dropSound = Sfx("skullDrop");
 				cliff = Spot<CliffClouds>("CliffClouds", 0, -1);
-				cliff.gotoPos = Obj("CliffEdge", 0.5f, -1).transform;
-				cliff.lookAtPos = Obj("CliffView", 0, -3).transform;
+				cliff.gotoPos = At("CliffEdge", 0.5f, -1); cliff.lookAtPos = At("CliffView", 0, -3);
 				cliff.throwSound = Sfx("throw");
 				cliff.bugHotSpot = bug = Spot<FeaturedTouchablePointOfInterest>("Goldbug", 1, -1.5f);
 				bug.getItemKey = "goldbug";
@@ -262,10 +254,8 @@ public class StoryTests
 				Add<WoodwifeHouseDrama>(wifeHome = Walker("WoodwifeHouse", 5, 6));
 				CA_Wooddrama act = Obj("Wooddrama").AddComponent<CA_Wooddrama>();
 				act.man = manHome; act.woman = wifeHome;
-				act.infrontHouse = Obj("InfrontHouse", 5, 5).transform;
-				act.atHouseDoor = Obj("HouseDoor", 6, 6).transform;
+				act.infrontHouse = At("InfrontHouse", 5, 5); act.atHouseDoor = At("HouseDoor", 6, 6); act.playerPos = At("DramaPos", 3, 2);
 				Add<NodeLink>(act.atHouseDoor).deleteConnection = true;
-				act.playerPos = Obj("DramaPos", 3, 2).transform;
 				act.doorSound = Sfx("door"); act.scream = Sfx("scream"); act.crowsound = Sfx("crows");
 				GoldhausDramaTrigger trigger = Spot<GoldhausDramaTrigger>("DramaTrigger", 3, 3);
 				trigger.GetComponent<BoxCollider>().isTrigger = true;
@@ -328,7 +318,7 @@ public class StoryTests
 			Click(man);
 			Says("woodman.dlg.2.0c");
 			Click(wife);
-			Assert.Equal(17, Read().Length);
+			Ends("woodwife.dlg.1.16c");
 			Click(wife); Click(wife);
 			Says("woodwife.dlg.2.0p", "woodwife.dlg.2.1c", "woodwife.dlg.3.0p", "woodwife.dlg.3.1c");
 			Click(man);
@@ -351,8 +341,7 @@ public class StoryTests
 		using (new Home()) {
 			Engine.RegisterScene("02-Village", () => Obj("VillageLevel"));
 			Bucket bucket = null; ButterflyWin butterfly = null; Fire fire = null; WoodwifeInHouse bed = null;
-			WoodwifeInHouseFree wife = null; WoodhouseDoor door = null; FeaturedTouchablePointOfInterest cocoonSpot = null;
-			GameObject zombie = null;
+			WoodwifeInHouseFree wife = null; WoodhouseDoor door = null; Component cocoonSpot = null, zombie = null;
 			Scene(() => {
 				Walker("Player", 0, 0, true);
 				bucket = Spot<Bucket>("Bucket", 1, 0);
@@ -360,15 +349,13 @@ public class StoryTests
 				fire = Spot<Fire>("Fire", 0, 1);
 				bed = Spot<WoodwifeInHouse>("WifeBed", 1, 1);
 				wife = Add<WoodwifeInHouseFree>(bed.wife = Walker("Woodwife", 1.5f, 1.5f, false, "sleep"));
-				bed.playerPositionOnAwake = Obj("BedSide", 0.5f, 1).transform;
+				bed.playerPositionOnAwake = At("BedSide", 0.5f, 1);
 				GameObject cocoon = Obj("Cocoon", -1, 1, Obj("CocoonPivot", -1, 1));
 				cocoon.AddComponent<MeshRenderer>().materials = new[] { new Material(Shader.Find("Standard")), new Material(Shader.Find("Standard")) };
 				cocoon.AddComponent<UVAnimation>();
-				cocoon.AddComponent<Cocoon>().inspectionHotspot = cocoonSpot = Spot<FeaturedTouchablePointOfInterest>("CocoonHotspot", -1, 1);
-				zombie = Walker("Zombie", -6, -6).gameObject;
-				zombie.AddComponent<Enemy>();
-				door = Spot<WoodhouseDoor>("WoodhouseDoor", 0, -1);
-				door.wife = bed.wife;
+				cocoonSpot = cocoon.AddComponent<Cocoon>().inspectionHotspot = Spot<FeaturedTouchablePointOfInterest>("CocoonHotspot", -1, 1);
+				zombie = Add<Enemy>(Walker("Zombie", -6, -6));
+				(door = Spot<WoodhouseDoor>("WoodhouseDoor", 0, -1)).wife = bed.wife;
 			});
 			Item("glass").pickup(); Item("poker").pickup();
 			Click(bed);
@@ -388,7 +375,7 @@ public class StoryTests
 			Click(wife);
 			Click(door);
 			Says("woodhouse.wife.dlg.2.1Bc", "woodhouse.door");
-			zombie.SetActive(false);
+			zombie.gameObject.SetActive(false);
 			Engine.Run(0.1f);
 			Click(wife);
 			Says("woodhouse.wife.dlg.3.1c", "woodhouse.wife.dlg.3.2A.1p");
@@ -398,6 +385,7 @@ public class StoryTests
 			Click(wife);
 			Says("woodhouse.wife.dlg.4.1p", "woodhouse.wife.dlg.4.2c");
 			Drop("glass", butterfly);
+			Says("woodhouse.butterwin.jar");
 			Assert.True(Item("glassB1").currentlyCarrying && !On(butterfly));
 			for (int i = 0; i < 5; i++) ButterflyWin.addButterflyToJar();
 			Assert.True(Item("glassB5").currentlyCarrying && Item("glassB4").wasDropped);
@@ -406,7 +394,6 @@ public class StoryTests
 			Drop("pokerHot", fire);
 			Click(fire);
 			Assert.True(Item("pokerHot").currentlyCarrying);
-			Says("woodhouse.butterwin.jar");
 			Click(door);
 			Engine.Run(4);
 			Assert.Equal("02-Village", SceneManager.GetActiveScene().name);

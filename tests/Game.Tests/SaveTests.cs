@@ -1,0 +1,87 @@
+using System.IO;
+using Xunit;
+
+/// <summary>Saving and loading through the pause menu and the main menu, as a user would.</summary>
+public class SaveTests
+{
+	static string[] SaveAs(string name, string slot = "New Savegame") {
+		return new string[] { "key Escape", "click Save", "wait 0.5", "click " + slot, "type " + name, "click SavegameOk", "wait 1", "key Space", "wait 1", "click Continue", "wait 0.5" };
+	}
+
+	static string[] Steps(params string[][] parts) {
+		string[] all = new string[0];
+		foreach (string[] p in parts) all = LevelTests.Concat(all, p);
+		return all;
+	}
+
+	static string Saves(Play play) { return Path.Combine(play.DataPath, "savegames"); }
+
+	[Fact]
+	public void SaveFiltersTheNameWritesXmlAndThumbnailAndOverwritesAnExistingSlot() {
+		using (Play play = new Play()) {
+			string s = play.Run(Steps(LevelTests.NewGame, new[] { "key Escape", "click Save", "wait 0.5", "show", "click New Savegame", "type Fo-rest!?", "click SavegameOk", "wait 1", "show" }));
+			string[] shows = LevelTests.Shows(s);
+			Assert.Contains("text labelText \"New Savegame\"", shows[0]);
+			Assert.Contains("text SystemRendererTitle \"Game saved\"", shows[1]);
+			Assert.Contains("peek_n=\"Fo-rest\"", File.ReadAllText(Path.Combine(Saves(play), "Game000.dat")));
+			byte[] png = File.ReadAllBytes(Path.Combine(Saves(play), "Game000.dap"));
+			Assert.Equal((byte)'P', png[1]);
+
+			s = play.Run(Steps(new[] { "click New", "wait 3", "key Escape", "click Save", "wait 0.5", "show" }, new[] { "click Fo-rest", "type Hill", "click SavegameOk", "wait 1" }));
+			Assert.Contains("text labelText \"Fo-rest\"", LevelTests.Shows(s)[0]);
+			Assert.Single(Directory.GetFiles(Saves(play), "*.dat"));
+			Assert.Contains("peek_n=\"Hill\"", File.ReadAllText(Path.Combine(Saves(play), "Game000.dat")));
+		}
+	}
+
+	[Fact]
+	public void LoadListsSlotsNewestFirstDeletesAndRestoresTheSavedState() {
+		using (Play play = new Play()) {
+			string s = play.Run(Steps(LevelTests.NewGame, new[] { "click Clearing", "wait 3", "click Chest", "wait 1", "key Space", "wait 1" }, SaveAs("Alpha"),
+				new[] { "click Lookout", "wait 7" }, SaveAs("Beta")));
+			Assert.Equal(3, Directory.GetFiles(Saves(play), "*.dat").Length);
+
+			s = play.Run("click Load", "wait 0.5", "show", "click SavegameDelete", "click Alpha", "click SavegameOk", "wait 0.5", "show",
+				"click SavegameDelete", "click Beta", "click SavegameOk", "wait 4", "show");
+			string[] shows = LevelTests.Shows(s);
+			string list = shows[0];
+			Assert.True(list.IndexOf("\"Beta\"") < list.IndexOf("\"Autosave\"") && list.IndexOf("\"Autosave\"") < list.IndexOf("\"Alpha\""));
+			Assert.Contains("image thumb 160x90", list);
+			Assert.DoesNotContain("\"Alpha\"", shows[1]);
+			Assert.False(File.Exists(Path.Combine(Saves(play), "Game000.dat")) || File.Exists(Path.Combine(Saves(play), "Game000.dap")));
+			Assert.Contains("scene: 00-Pilot-Intro", shows[2]);
+			Assert.Contains("inventory: Item_poker", shows[2]);
+			Assert.Contains("player at (8.0, 0.0, 8.0)", shows[2]);
+		}
+		}
+
+	[Fact]
+	public void CameraTriggerAutosavesOnceThePlayerHasStopped() {
+		using (Play play = new Play()) {
+			string s = play.Run(LevelTests.Concat(LevelTests.NewGame, new[] { "click Lookout", "wait 7" }));
+			int scheduled = s.IndexOf("Camera Trigger scheduled autosave.");
+			int stopped = s.IndexOf("Player->setState:idle", scheduled);
+			Assert.True(scheduled > s.IndexOf("Switching to camera Camera2") && stopped > scheduled && s.IndexOf("Autosave\n") > stopped);
+			Assert.True(File.Exists(Path.Combine(Saves(play), "auto.dat")));
+		}
+	}
+
+	[Fact]
+	public void LoadHidesTheAutosaveBySettingAndHandlesBrokenSavesAndMissingLevels() {
+		using (Play play = new Play()) {
+			play.Run(LevelTests.Concat(LevelTests.NewGame, new[] { "click Lookout", "wait 7" }));
+			File.WriteAllText(Path.Combine(Saves(play), "Broken.dat"), "<SaveGame peek_n=\"Broken\"><DataSlots>");
+			File.WriteAllText(Path.Combine(Saves(play), "Lost.dat"), File.ReadAllText(Path.Combine(Saves(play), "auto.dat")).Replace("00-Pilot-Intro", "99-Missing"));
+			string s = play.Run("click Settings", "click HideAutoSave", "click Back", "click Load", "wait 0.5", "show",
+				"click Broken", "click SavegameOk", "wait 1", "show", "click Load", "wait 0.5", "click Savegame", "click SavegameOk", "wait 3", "show");
+			string[] shows = LevelTests.Shows(s);
+			Assert.DoesNotContain("Autosave", shows[0]);
+			Assert.Contains("text labelText \"Broken\"", shows[0]);
+			Assert.Contains("Error: Could not load savegame Broken!", s);
+			Assert.Contains("scene: MainMenu", shows[1]);
+			Assert.Contains("button New", shows[1]);
+			Assert.Contains("Could not load savegame level 99-Missing", s);
+			Assert.Contains("scene: MainFatalError", shows[2]);
+		}
+	}
+}
