@@ -100,9 +100,11 @@ public static class GuiScene
 		return mr;
 	}
 
+	/// <summary>A prefab: kept under an inactive holder, so only its clones run.</summary>
 	static GameObject DeathCloudPrefab() {
-		GameObject dc = Ui.Obj("DeathCloud");
-		dc.SetActive(false);
+		GameObject prefabs = Ui.Obj("Prefabs");
+		prefabs.SetActive(false);
+		GameObject dc = Ui.Obj("DeathCloud", prefabs.transform);
 		dc.AddComponent<ParticleSystem>();
 		dc.AddComponent<AudioSource>().clip = Ui.Clip("deathCloud", 1);
 		DeathCloud cloud = dc.AddComponent<DeathCloud>();

@@ -16,7 +16,13 @@ public static class LevelExtras
 		arrow.byName = "Item_stick";
 		arrow.offset2D = new Vector2(0, 70);
 		ctt.tutorialItem = arrow;
-		ctt.tutorialDrop = Hint<TutPanel>("TutDrop", hints.transform, "level.tutDrop");
+		TutPanel drop = Hint<TutPanel>("TutDrop", hints.transform, "level.tutDrop");
+		TutArrow dropArrow = Hint<TutArrow>("TutDropArrow", hints.transform, null);
+		Ui.Label("TutDropArrowText", dropArrow.transform, 0, 0, "\u25BC");
+		dropArrow.byName = "Item_stick";
+		dropArrow.offset2D = new Vector2(0, 50);
+		drop.bind.Add(dropArrow);
+		ctt.tutorialDrop = drop;
 		// the cave's walk and continue hints; no story event of this level shows them
 		ctt.tutorialWalk = Hint<TutorialDisplayObject>("TutWalk", hints.transform, null);
 		ctt.tutorialWalkCamera = cam1;
@@ -35,7 +41,9 @@ public static class LevelExtras
 		BindToCameras btc = brook.gameObject.AddComponent<BindToCameras>();
 		btc.cameras.Add(cam2);
 		btc.components.Add(brook);
+#pragma warning disable CS0618 // the level keeps its one BindToCamera, as the scene file does
 		BindToCamera birds = cam1.gameObject.AddComponent<BindToCamera>();
+#pragma warning restore CS0618
 		birds.components.Add(Sound("Birds", new Vector3(0, 3, -6)));
 
 		Transform pokerInHand = GameObject.Find("PokerInHand").transform;

@@ -44,12 +44,11 @@ public static class LevelScene
 		GameObject poker = Ui.Obj("PokerInHand", player.transform);
 		poker.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Standard"));
 		poker.AddComponent<PokerWeapon>();
-		GameObject fx = Ui.Obj("PlayerFX", player.transform);
-		AudioSource steps = fx.AddComponent<AudioSource>();
+		AudioSource steps = player.gameObject.AddComponent<AudioSource>();
 		steps.clip = Ui.Clip("steps", 1);
 		steps.loop = true;
 		steps.playOnAwake = false;
-		fx.AddComponent<CharacterFX>().WalkSound = steps;
+		player.gameObject.AddComponent<CharacterFX>().WalkSound = steps;
 		Persistence kept = player.gameObject.AddComponent<Persistence>();
 		kept.serialize.Position = true;
 		kept.serialize.Rotation = true;
@@ -58,13 +57,18 @@ public static class LevelScene
 		chest.getItemKey = "poker";
 		chest.audioFX = Ui.Clip("chestOpen");
 		chest.addMails = new List<Mail> { new Mail("info", string.Empty, "level.chest", -1) };
-		FeaturedTouchablePointOfInterest well = Hotspot("Well", new Vector3(-3, 0.5f, 3), "guid-well");
+		FeaturedTouchablePointOfInterest well = Hotspot("Well", new Vector3(-1.5f, 0.5f, 1.5f), "guid-well");
 		well.getItemKey = "glassFreshwater";
 		FeaturedTouchablePointOfInterest sign = Hotspot("Sign", new Vector3(-1.5f, 0.5f, -4), "guid-sign");
 		sign.playerDistance = 0;
 		sign.addMails = new List<Mail> { new Mail("letter", "level.signTitle", "level.sign", -1) };
 		chest.followUps.Add(sign);
 		sign.enabled = false;
+		Achievement treasure = Ui.Obj("Achievements").AddComponent<Achievement>();
+		treasure.key = "ACH_TREASURE";
+		treasure.requiredPattern = 3;
+		chest.achievements.Add(Trigger(chest, treasure, 1));
+		well.achievements.Add(Trigger(well, treasure, 2));
 		Hotspot("Bush", new Vector3(3, 0.5f, 2), "guid-bush").getItemKey = "zwille";
 		Hotspot("Rocks", new Vector3(1, 0.5f, 2), "guid-rocks").getItemKey = "stone";
 
@@ -97,6 +101,13 @@ public static class LevelScene
 		pp.useCollisionTrigger = false;
 		pp.offset = new Vector3(-1, -0.5f, 0);
 		LevelExtras.Build();
+	}
+
+	static AchievementTrigger Trigger(Component on, Achievement achievement, int pattern) {
+		AchievementTrigger t = on.gameObject.AddComponent<AchievementTrigger>();
+		t.achievement = achievement;
+		t.pattern = pattern;
+		return t;
 	}
 
 	static Camera Cam(string name, Vector3 pos, float pitch, float yaw) {

@@ -16,6 +16,15 @@ public class Play : IDisposable
 	public readonly string Home = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 	public string Proxy;
 
+	/// <summary>In-process tests keep their settings and saves in a folder of their own, not the user's.</summary>
+	[System.Runtime.CompilerServices.ModuleInitializer]
+	internal static void KeepDataAway() {
+		string home = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
+		Directory.CreateDirectory(home);
+		Environment.SetEnvironmentVariable("HOME", home);
+		Environment.SetEnvironmentVariable("XDG_DATA_HOME", null);
+	}
+
 	public Play() {
 		Directory.CreateDirectory(Home);
 	}
