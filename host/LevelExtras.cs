@@ -1,5 +1,4 @@
 // The level's tutorial hints and bindings, built as the engine's scene file would hold them.
-using System.Collections.Generic;
 using UnityEngine;
 
 public static class LevelExtras

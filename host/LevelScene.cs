@@ -79,6 +79,8 @@ public static class LevelScene
 		zombie.attackSound = Ui.Clip("zombieAttack");
 		Enemy enemy = zombie.gameObject.AddComponent<Enemy>();
 		enemy.attackDistance = 1.5f;
+		enemy.attackDelayMin = 1.5f;
+		enemy.attackDelayMax = 3;
 		enemy.pointerName = "attack";
 		GameObject stain = Ui.Obj("DeathStain", prefabs.transform);
 		stain.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Standard"));

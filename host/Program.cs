@@ -140,6 +140,10 @@ public static class Program
 			Text txt = go.GetComponent<Text>();
 			RawImage img = go.GetComponent<RawImage>();
 			if (img != null && img.enabled && img.texture != null) Console.WriteLine("  image " + go.name + " " + img.texture.width + "x" + img.texture.height);
+			TextMesh mesh = go.GetComponent<TextMesh>();
+			if (mesh != null) Console.WriteLine("  text " + go.name + " \"" + mesh.text.Replace("\n", " / ") + "\"");
+			StatusRenderer status = go.GetComponent<StatusRenderer>();
+			if (status != null && status.statusBarRoot.activeSelf) Console.WriteLine("  health bar " + status.healthMask.sizeDelta.y + " of " + status.healthMaskFullSize);
 			if (b != null && b.enabled) {
 				Text label = go.GetComponentInChildren<Text>();
 				Console.WriteLine("  button " + go.name + (label != null && label.text.Length > 0 ? " \"" + label.text + "\"" : "") + (b.interactable ? "" : " (disabled)"));

@@ -6,8 +6,8 @@ public class TutPanel : TutorialDisplayObject {
 	public List<TutorialDisplayObject> bind = new List<TutorialDisplayObject>();			// other displays to bind to this panel
 
 	/// <summary>
-	/// Bound displays mirror this panel's state and active state; hideOnStart is cleared so their own Start
-	/// does not hide them again.
+	/// Bound displays mirror this panel's state and active state; hideOnStart is cleared so their
+	/// own Start does not hide them again.
 	/// </summary>
 	public void sync() {
 		foreach(TutorialDisplayObject obj in bind) {
