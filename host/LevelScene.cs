@@ -102,6 +102,9 @@ public static class LevelScene
 		pp.entryPoint = "PortalExit";
 		pp.useCollisionTrigger = false;
 		pp.offset = new Vector3(-1, -0.5f, 0);
+		GameObject shortcut = Ui.Obj("Shortcut");
+		shortcut.transform.position = new Vector3(-6, 0.5f, 2);
+		shortcut.AddComponent<PlayerShortcut>().minDist = 0;
 		LevelExtras.Build();
 	}
 

@@ -142,6 +142,8 @@ public static class Program
 			if (img != null && img.enabled && img.texture != null) Console.WriteLine("  image " + go.name + " " + img.texture.width + "x" + img.texture.height);
 			TextMesh mesh = go.GetComponent<TextMesh>();
 			if (mesh != null) Console.WriteLine("  text " + go.name + " \"" + mesh.text.Replace("\n", " / ") + "\"");
+			CheckboxSprite box = go.GetComponent<CheckboxSprite>();
+			if (box != null) Console.WriteLine("  checkbox " + go.name + (box.isChecked ? " on" : " off"));
 			StatusRenderer status = go.GetComponent<StatusRenderer>();
 			if (status != null && status.statusBarRoot.activeSelf) Console.WriteLine("  health bar " + status.healthMask.sizeDelta.y + " of " + status.healthMaskFullSize);
 			if (b != null && b.enabled) {

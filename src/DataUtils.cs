@@ -217,7 +217,7 @@ public class DataUtils {
 	public static void explore(string path) {
 		// Trailing separators are trimmed before the path is handed to the shell.
 		path = path.TrimEnd(new char[] {'\\', '/' });
-		System.Diagnostics.Process.Start(path);
+		System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(path) { UseShellExecute = true });
 	}
 	
 	
