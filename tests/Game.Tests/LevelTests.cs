@@ -112,3 +112,35 @@ public class LevelTests
 		}
 	}
 }
+
+public class InventoryRuleTests
+{
+	[Fact]
+	public void CombinationRulesKeepTheirOrderOnlyWhenAsked() {
+		SaveGame.current = new SaveGame();
+		InventoryItemRenderer[] slots = new InventoryItemRenderer[5];
+		string[] keys = { "a", "b", "ab", "c", "bc" };
+		Play.Scene(() => {
+			for (int i = 0; i < keys.Length; i++) {
+				UnityEngine.GameObject go = new UnityEngine.GameObject(keys[i], typeof(UnityEngine.RectTransform));
+				slots[i] = go.AddComponent<InventoryItemRenderer>();
+				slots[i].itemKey = keys[i];
+			}
+		});
+		UnityEngine.Engine.Run(0.1f);
+		InventoryRenderer.CompositionRule ordered = new InventoryRenderer.CompositionRule { dragItem = slots[0], dropItem = slots[1], respectOrder = true };
+		ordered.winItems.Add(slots[2]);
+		InventoryRenderer.CompositionRule either = new InventoryRenderer.CompositionRule { dragItem = slots[1], dropItem = slots[3] };
+		either.winItems.Add(slots[4]);
+		foreach (string k in new[] { "a", "b", "c" }) Inventory.Item.byKey(k).pickup();
+
+		ordered.tryCombine("b", "a");
+		Assert.False(Inventory.Item.byKey("ab").currentlyCarrying);
+		either.tryCombine("c", "b");
+		Assert.True(Inventory.Item.byKey("bc").currentlyCarrying);
+		Assert.True(Inventory.Item.byKey("b").wasDropped && Inventory.Item.byKey("c").wasDropped);
+		Inventory.Item.byKey("b").pickup();
+		ordered.tryCombine("a", "b");
+		Assert.True(Inventory.Item.byKey("ab").currentlyCarrying);
+	}
+}

@@ -1,4 +1,5 @@
 using System.IO;
+using UnityEngine;
 using Xunit;
 
 /// <summary>Saving and loading through the pause menu and the main menu, as a user would.</summary>
@@ -83,5 +84,66 @@ public class SaveTests
 			Assert.Contains("Could not load savegame level 99-Missing", s);
 			Assert.Contains("scene: MainFatalError", shows[2]);
 		}
+	}
+}
+
+public class PersistenceTests
+{
+	static Persistence Keep(GameObject on, Object reference, bool enabled, bool position = false) {
+		Persistence p = on.AddComponent<Persistence>();
+		p.reference = reference;
+		p.serialize.Enabled = enabled;
+		p.serialize.Position = position;
+		p.serialize.Rotation = position;
+		p.serialize.NodeLinkDeletions = enabled;
+		return p;
+	}
+
+	[Fact]
+	public void PersistenceWritesAndRestoresOnlyWhatItsFlagsName() {
+		SaveGame.current = new SaveGame();
+		GameObject door = null, lamp = null, loose = null;
+		CharacterEntryPoint behaviour = null;
+		MeshRenderer renderer = null;
+		BoxCollider box = null;
+		Pathfinding.NodeLink link = null;
+		Play.Scene(() => {
+			new GameObject("AstarPath").AddComponent<AstarPath>();
+			door = new GameObject("Door");
+			Keep(door, door, true, true);
+			lamp = new GameObject("Lamp");
+			behaviour = lamp.AddComponent<CharacterEntryPoint>();
+			renderer = lamp.AddComponent<MeshRenderer>();
+			box = lamp.AddComponent<BoxCollider>();
+			link = lamp.AddComponent<Pathfinding.NodeLink>();
+			link.end = door.transform;
+			Keep(lamp, behaviour, true);
+			Keep(lamp, renderer, true);
+			Keep(lamp, box, true);
+			Keep(lamp, link, true);
+			loose = new GameObject("Loose");
+			Keep(loose, loose, false);
+		});
+		Engine.Run(0.1f);
+		door.transform.position = new Vector3(1, 2, 3);
+		door.transform.rotation = Quaternion.Euler(0, 90, 0);
+		behaviour.enabled = renderer.enabled = box.enabled = false;
+		link.deleteConnection = true;
+		SaveGame.fireSaveGameSaveNotification();
+
+		door.transform.position = Vector3.zero;
+		door.transform.rotation = Quaternion.identity;
+		door.SetActive(false);
+		behaviour.enabled = renderer.enabled = box.enabled = true;
+		link.deleteConnection = false;
+		loose.SetActive(false);
+		SaveGame.fireSaveGameLoadNotification();
+
+		Assert.True(door.activeSelf);
+		Assert.Equal(new Vector3(1, 2, 3), door.transform.position);
+		Assert.Equal(90, door.transform.eulerAngles.y, 3);
+		Assert.False(behaviour.enabled || renderer.enabled || box.enabled);
+		Assert.True(link.deleteConnection);
+		Assert.False(loose.activeSelf);
 	}
 }

@@ -14,6 +14,8 @@ public class SocialTests
 			Assert.Contains("text UserName \"Player One\"", Play.After(s, "show"));
 			Assert.Contains("text NetworkInfo \"Signed in with Google Play\"", s);
 			Assert.Contains("PlayGames achievements of Player One", Play.After(s, "click Achievements"));
+			s = play.Run(true, "click New", "wait 3", "click Well", "wait 1", "key Space", "wait 1", "click Clearing", "wait 3", "click Chest", "wait 1");
+			Assert.Contains("Gain Achievement complete #ACH_TREASURE: success", s);
 			s = play.Run(true, "click SocialNetwork", "show", "click SignOut", "wait 1", "show");
 			Assert.Contains("text UserName \"Player One\"", Play.After(s, "click SocialNetwork"));
 			s = Play.After(s, "click SignOut");
