@@ -8,7 +8,7 @@ public static class LevelExtras
 		Camera cam2 = GameObject.Find("Camera2").GetComponent<Camera>();
 
 		// tutorial: the stick from the woodpile shows the item hint, inspecting it the drop hint
-		Hotspot("Woodpile", new Vector3(-1, 0.5f, 1.5f), "guid-woodpile").getItemKey = "stick";
+		LevelScene.Hotspot("Woodpile", new Vector3(-1, 0.5f, 1.5f), "guid-woodpile").getItemKey = "stick";
 		GameObject hints = Ui.Canvas("Tutorials");
 		CaveTutorialTrigger ctt = Ui.Obj("TutorialTrigger").AddComponent<CaveTutorialTrigger>();
 		TutArrow arrow = Hint<TutArrow>("TutItem", hints.transform, "level.tutItem");
@@ -66,18 +66,9 @@ public static class LevelExtras
 		zoom.transform.position = new Vector3(6, 3, -10);
 		zoom.transform.rotation = Quaternion.Euler(20, 0, 0);
 		zoom.AddComponent<Camera>().enabled = false;
-		FeaturedTouchablePointOfInterest spyglass = Hotspot("Spyglass", new Vector3(1.5f, 0.5f, 1), "guid-spyglass");
+		FeaturedTouchablePointOfInterest spyglass = LevelScene.Hotspot("Spyglass", new Vector3(1.5f, 0.5f, 1), "guid-spyglass");
 		spyglass.playScene = spyglass.gameObject.AddComponent<Cutscene>();
 		spyglass.gameObject.AddComponent<CA_ZoomCam>().zoomCam = zoom.AddComponent<ZoomCam>();
-	}
-
-	static FeaturedTouchablePointOfInterest Hotspot(string name, Vector3 pos, string guid) {
-		GameObject go = Ui.Obj(name);
-		go.transform.position = pos;
-		go.AddComponent<BoxCollider>();
-		FeaturedTouchablePointOfInterest poi = go.AddComponent<FeaturedTouchablePointOfInterest>();
-		poi.guid = guid;
-		return poi;
 	}
 
 	static T Hint<T>(string name, Transform canvas, string lid) where T : TutorialDisplayObject {

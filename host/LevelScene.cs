@@ -166,7 +166,7 @@ public static class LevelScene
 		return c;
 	}
 
-	static FeaturedTouchablePointOfInterest Hotspot(string name, Vector3 pos, string guid) {
+	public static FeaturedTouchablePointOfInterest Hotspot(string name, Vector3 pos, string guid) {
 		GameObject go = Ui.Obj(name);
 		go.transform.position = pos;
 		go.AddComponent<BoxCollider>();
