@@ -62,7 +62,7 @@ public class InventoryRenderer : MonoBehaviour {
 		}
 		
 		
-		// The inventory shows only if the scene allows it, the game is in Follow mode and at least
+		// The inventory shows only if the scene allows it, the game is in InGame mode and at least
 		// one item is carried.
 		GetComponent<Canvas>().enabled = ( sceneDef.inventory && Game.mode == Game.Mode.InGame && count>0);
 	}

@@ -11,7 +11,7 @@ public class KeyboardInput : InputManager {
 	void Update () {
 		if (paused) return;
 		
-		// Space confirms only outside Follow mode; in Follow mode MouseInput handles Space.
+		// Space confirms only outside InGame mode; in InGame mode MouseInput handles Space.
 		if (Game.mode != Game.Mode.InGame && Input.GetKeyUp(KeyCode.Space)){
 			callOnConfirm();
 		}

@@ -111,8 +111,6 @@ namespace UnityEngine
 
 		public static void SetInt(string key, int value) { SetString(key, value.ToString()); }
 
-		public static bool HasKey(string key) { return prefs.ContainsKey(key); }
-
 		public static void DeleteAll() {
 			prefs.Clear();
 			save();

@@ -11,7 +11,6 @@ namespace UnityEngine
 		public static float deltaTime { get { return Engine.FrameStep * _timeScale; } }
 		public static float timeScale { get { return _timeScale; } set { _timeScale = value; } }
 		public static float timeSinceLevelLoad { get { return _time - levelLoadTime; } }
-		public static int frameCount { get { return Engine.frameCount; } }
 
 		internal static void advance(float step) { _time += step * _timeScale; }
 
