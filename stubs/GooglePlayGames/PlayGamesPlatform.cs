@@ -71,7 +71,6 @@ namespace GooglePlayGames
 
 		public bool authenticated { get { return token != null; } }
 		public string userName { get { return authenticated ? "Player One" : string.Empty; } }
-		public string id { get { return authenticated ? "player-1" : string.Empty; } }
 		public Texture2D image { get { return null; } }
 
 		public void Authenticate(Action<bool> callback) {

@@ -1,6 +1,5 @@
 // Stand-in for the A* Pathfinding Project's Seeker and Path: a path is the straight line from
 // start to end, handed to the callback at once.
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace Pathfinding
@@ -9,7 +8,6 @@ namespace Pathfinding
 
 	public class Path
 	{
-		public List<Vector3> vectorPath = new List<Vector3>();
 		public bool error;
 
 		internal Path() { }
@@ -19,8 +17,6 @@ namespace Pathfinding
 	{
 		public Path StartPath(Vector3 start, Vector3 end, OnPathDelegate callback) {
 			Path p = new Path();
-			p.vectorPath.Add(start);
-			p.vectorPath.Add(end);
 			if (callback != null) callback(p);
 			return p;
 		}

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
+	public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4 }
 
 	public class AnimatorControllerParameter
 	{
@@ -248,7 +248,6 @@ namespace UnityEngine
 	{
 		sealed class Clip
 		{
-			public string name;
 			public float length;
 			public bool loop;
 		}
@@ -261,7 +260,7 @@ namespace UnityEngine
 
 		/// <summary>Host-facing: declares a clip; the first one declared is the default clip.</summary>
 		public void AddClip(string name, float length, bool loop = false) {
-			clips.Add(new Clip { name = name, length = length, loop = loop });
+			clips.Add(new Clip { length = length, loop = loop });
 		}
 
 		/// <summary>Plays the default clip; one playing already goes on without starting over.</summary>

@@ -58,10 +58,7 @@ namespace UnityEngine
 		public static void LogException(Exception exception) { write("Exception: ", exception.GetType().Name + ": " + exception.Message + " " + exception.StackTrace); }
 	}
 
-	public class PlayerPrefsException : Exception
-	{
-		public PlayerPrefsException(string error) : base(error) { }
-	}
+	public class PlayerPrefsException : Exception { }
 
 	/// <summary>Kept in a file under the persistent data path, written on each change.</summary>
 	public static class PlayerPrefs
@@ -124,7 +121,7 @@ namespace UnityEngine
 		public override string ToString() { return width + " x " + height + " @ " + refreshRate + "Hz"; }
 	}
 
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
+	public enum ScreenOrientation { LandscapeLeft = 3 }
 
 	public static class Screen
 	{
@@ -164,7 +161,7 @@ namespace UnityEngine
 		public static int graphicsMemorySize { get { return 0; } }
 	}
 
-	public enum CursorMode { Auto, ForceSoftware }
+	public enum CursorMode { Auto }
 
 	public static class Cursor
 	{

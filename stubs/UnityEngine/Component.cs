@@ -27,10 +27,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
 
 		public T GetComponentInParent<T>() { return _gameObject.GetComponentInParent<T>(); }
-
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
-			_gameObject.SendMessage(methodName, value, options);
-		}
 	}
 
 	public class Behaviour : Component
@@ -63,14 +59,6 @@ namespace UnityEngine
 			coroutines.Add(c);
 			c.step();
 			return c;
-		}
-
-		public void StopCoroutine(Coroutine routine) {
-			if (routine != null) routine.stop();
-		}
-
-		public void StopCoroutine(IEnumerator routine) {
-			foreach (Coroutine c in coroutines.ToArray()) if (c.root == routine) c.stop();
 		}
 
 		public void StopAllCoroutines() {

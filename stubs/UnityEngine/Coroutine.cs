@@ -33,8 +33,6 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public bool allowSceneActivation = true;
-		public float progress { get { return isDone ? 1 : 0; } }
 		internal override bool keepWaitingInternal { get { return !isDone; } }
 	}
 
@@ -45,7 +43,6 @@ namespace UnityEngine
 		internal static readonly List<Coroutine> all = new List<Coroutine>();
 
 		readonly MonoBehaviour owner;
-		internal readonly IEnumerator root;
 		readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		bool done;
 		Phase phase;
@@ -54,7 +51,6 @@ namespace UnityEngine
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine) {
 			this.owner = owner;
-			root = routine;
 			stack.Push(routine);
 			all.Add(this);
 		}

@@ -25,7 +25,6 @@ namespace UnityEngine
 
 		/// <summary>Set by Application.Quit; the host ends its run.</summary>
 		public static bool quitRequested;
-		public static int frameCount;
 
 		/// <summary>Runs first in each frame: input and UI events.</summary>
 		public static event Action onInput;
@@ -334,7 +333,6 @@ namespace UnityEngine
 
 		/// <summary>One frame in the engine's order.</summary>
 		public static void Frame() {
-			frameCount++;
 			Time.advance(FrameStep);
 			if (onInput != null) onInput();
 			foreach (Behaviour b in liveBehaviours()) {
@@ -375,7 +373,6 @@ namespace UnityEngine
 			deferredAwake.Clear();
 			Coroutine.all.Clear();
 			quitRequested = false;
-			frameCount = 0;
 			activeScene = "";
 			Time.reset();
 			PlayerPrefs.reload();

@@ -50,10 +50,6 @@ namespace UnityEngine
 			if (go != null) go.transform.root.gameObject.scene = Engine.DontDestroyScene;
 		}
 
-		public static Object Instantiate(Object original) {
-			return Engine.instantiate(original, null, null, null);
-		}
-
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
 			return Engine.instantiate(original, position, rotation, null);
 		}
@@ -64,11 +60,6 @@ namespace UnityEngine
 
 		public static T FindObjectOfType<T>() where T : Object {
 			foreach (Object o in Engine.findObjects(typeof(T))) return (T)o;
-			return null;
-		}
-
-		public static Object FindObjectOfType(Type type) {
-			foreach (Object o in Engine.findObjects(type)) return o;
 			return null;
 		}
 
@@ -104,7 +95,6 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)]
 	public class TooltipAttribute : Attribute
 	{
-		public readonly string tooltip;
-		public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
+		public TooltipAttribute(string tooltip) { }
 	}
 }

@@ -109,13 +109,10 @@ namespace UnityEngine
 	/// <summary>A colour in bytes, as a particle holds it.</summary>
 	public struct Color32
 	{
-		public byte r, g, b, a;
+		public byte g;
 
 		public Color32(byte r, byte g, byte b, byte a) {
-			this.r = r;
 			this.g = g;
-			this.b = b;
-			this.a = a;
 		}
 
 		static byte toByte(float f) { return (byte)Math.Round(Mathf.Clamp01(f) * 255); }

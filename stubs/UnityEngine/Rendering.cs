@@ -130,19 +130,16 @@ namespace UnityEngine
 	public class Sprite : Object
 	{
 		Texture2D _texture;
-		Rect _rect;
 
 		Sprite() { }
 
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) {
 			Sprite sprite = new Sprite();
 			sprite._texture = texture;
-			sprite._rect = rect;
 			return sprite;
 		}
 
 		public Texture2D texture { get { return _texture; } }
-		public Rect rect { get { return _rect; } }
 	}
 
 	/// <summary>No shader programs exist here: a shader is its name, one object per name.</summary>

@@ -68,14 +68,7 @@ namespace UnityEngine
 			set { rotation = Quaternion.Euler(value); }
 		}
 
-		public Vector3 localEulerAngles {
-			get { return localRotation.eulerAngles; }
-			set { localRotation = Quaternion.Euler(value); }
-		}
-
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		public Vector3 TransformPoint(Vector3 p) {
 			return position + rotation * Vector3.Scale(lossyScale, p);
@@ -90,8 +83,6 @@ namespace UnityEngine
 		public void Rotate(Vector3 eulers) {
 			localRotation = localRotation * Quaternion.Euler(eulers);
 		}
-
-		public void LookAt(Transform target) { LookAt(target.position); }
 
 		public void LookAt(Vector3 worldPosition) {
 			Vector3 dir = worldPosition - position;

@@ -67,6 +67,21 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void LanguageRulesFallBackToTheFirstPackAndMarkMissingKeys() {
+		Game.props = new GameDefinition.GameProperties();
+		Game.props.translations.Add(new LangPack { code = "de", textfile = new TextAsset("menu.new Neues Spiel\n; note\n\n@name Deutsch") });
+		Game.props.translations.Add(new LangPack { code = "en", textfile = new TextAsset("menu.new New Game") });
+		Lang.code = "en";
+		Lang.code = "xx";
+		Assert.Equal("de", Lang.code);
+		Assert.Equal("Neues Spiel", Lang.get("menu.new"));
+		Assert.Equal("!menu.load!", Lang.get("menu.load"));
+		Assert.Equal(string.Empty, Lang.get(string.Empty));
+		Assert.Contains("name=Deutsch", Lang.getMeta());
+		Game.props = null;
+	}
+
+	[Fact]
 	public void PromoCodePanelFiltersKeysAndAnswersEachKindOfCode() {
 		MainMenu mm = null;
 		Game.props = null;

@@ -14,7 +14,6 @@ namespace UnityEngine.SocialPlatforms
 	public interface IUserProfile
 	{
 		string userName { get; }
-		string id { get; }
 		Texture2D image { get; }
 	}
 

@@ -42,7 +42,6 @@ namespace UnityEngine.SocialPlatforms
 		public void ShowAchievementsUI() { Debug.Log("Social (local): no achievements UI"); }
 
 		public string userName { get { return string.Empty; } }
-		public string id { get { return string.Empty; } }
 		public Texture2D image { get { return null; } }
 		public bool authenticated { get { return false; } }
 
