@@ -424,37 +424,31 @@ namespace UnityEngine
 		}
 
 		// Where time falls between the keys: the two keys' indexes and the fraction between them.
-		static void locate(float[] times, float time, out int a, out int b, out float f) {
+		static void locate(int count, Func<int, float> timeAt, float time, out int a, out int b, out float f) {
 			a = 0;
 			b = 0;
 			f = 0;
-			if (times.Length == 0 || time <= times[0]) return;
-			a = b = times.Length - 1;
-			if (time >= times[a]) return;
+			if (count == 0 || time <= timeAt(0)) return;
+			a = b = count - 1;
+			if (time >= timeAt(a)) return;
 			b = 1;
-			while (times[b] < time) b++;
+			while (timeAt(b) < time) b++;
 			a = b - 1;
-			float span = times[b] - times[a];
-			f = span <= 0 ? 1 : (time - times[a]) / span;
+			float span = timeAt(b) - timeAt(a);
+			f = span <= 0 ? 1 : (time - timeAt(a)) / span;
 		}
 
 		public Color Evaluate(float time) {
 			Color c = Color.white;
+			int a, b;
+			float f;
 			if (_colorKeys.Length > 0) {
-				float[] times = new float[_colorKeys.Length];
-				for (int i = 0; i < times.Length; i++) times[i] = _colorKeys[i].time;
-				int a, b;
-				float f;
-				locate(times, time, out a, out b, out f);
+				locate(_colorKeys.Length, i => _colorKeys[i].time, time, out a, out b, out f);
 				c = Color.Lerp(_colorKeys[a].color, _colorKeys[b].color, f);
 			}
 			c.a = 1;
 			if (_alphaKeys.Length > 0) {
-				float[] times = new float[_alphaKeys.Length];
-				for (int i = 0; i < times.Length; i++) times[i] = _alphaKeys[i].time;
-				int a, b;
-				float f;
-				locate(times, time, out a, out b, out f);
+				locate(_alphaKeys.Length, i => _alphaKeys[i].time, time, out a, out b, out f);
 				c.a = Mathf.Lerp(_alphaKeys[a].alpha, _alphaKeys[b].alpha, f);
 			}
 			return c;
