@@ -26,7 +26,7 @@ public class CombatTests
 
 	[Fact]
 	public void PlayerStrikesTheEnemyWithThePoker() {
-		string s = Run(WithPoker, new[] { "click Camp", "wait 3", "show" }, Attack(6));
+		string s = Run(WithPoker, new[] { "click Camp", "wait 3", "show" }, Attack(10));
 		Assert.Contains("health bar 32 of 32", LevelTests.Shows(s)[0]);
 		Assert.Contains("Player->setState:attack", s);
 		Assert.Contains("Zombie was hit, health now: 1 of 3", s);
@@ -40,8 +40,8 @@ public class CombatTests
 
 	[Fact]
 	public void EnemyDiesIntoACloudAndThePlayerDiesIntoTheGrave() {
-		string s = Run(new[] { "click Camp", "wait 3" }, Attack(8), new[] { "wait 4", "show" });
-		Assert.Contains("Zombie was hit, health now: 2 of 3", s);
+		string s = Run(WithPoker, new[] { "click Camp", "wait 3" }, Attack(10), new[] { "wait 4", "show" });
+		Assert.Contains("Zombie was hit DEADLY", s);
 		Assert.True(s.IndexOf("AstarPath: scan", s.IndexOf("Zombie was hit DEADLY")) > 0);
 		Assert.Contains("Character death:Zombie", s);
 		Assert.DoesNotContain("enemy Zombie", LevelTests.Shows(s)[0]);
