@@ -15,7 +15,7 @@ public static class MenuScene
 		p.guiLevelName = GuiScene.Name;
 		p.translations.Add(new LangPack { code = "en", screenName = "English", textfile = Ui.LangFile("en") });
 		p.translations.Add(new LangPack { code = "de", screenName = "Deutsch", textfile = Ui.LangFile("de") });
-		foreach (string n in new string[] { "", "loading", "drag", "cutscene", "confirm", "touch", "goto", "look", "look.disabled", "portal" }) {
+		foreach (string n in new string[] { "", "loading", "drag", "cutscene", "confirm", "touch", "goto", "look", "look.disabled", "portal", "attack" }) {
 			p.pointers.Add(new PointerData { name = n, texture = Ui.Blank("pointer" + (n.Length > 0 ? "." + n : "")), hotspot = new Vector2(16, 16) });
 		}
 		p.weapons.Add(new Weapon(1) { id = "fist", hitChance = 0.8f, hitSound = Ui.Clip("fistHit") });

@@ -26,8 +26,9 @@ public class CombatTests
 
 	[Fact]
 	public void PlayerStrikesTheEnemyWithThePoker() {
-		string s = Run(WithPoker, new[] { "click Camp", "wait 3", "show" }, Attack(10));
+		string s = Run(WithPoker, new[] { "click Camp", "wait 3", "click Zombie", "show" }, Attack(10));
 		Assert.Contains("health bar 32 of 32", LevelTests.Shows(s)[0]);
+		Assert.Contains("cursor: pointer.attack", Play.After(s, "show"));
 		Assert.Contains("Player->setState:attack", s);
 		Assert.Contains("Zombie was hit, health now: 1 of 3", s);
 		Assert.Contains("Zombie was hit DEADLY, health now: 0 of 3", s);
