@@ -43,8 +43,9 @@ public static class GuiScene
 
 		// dialogue, overlays and chapter titles
 		Mails("DialogRenderer", new string[] { "info" }, 0, -250, 0);
-		// System messages come translated already, with a path or a time as their body.
-		MailRenderer sys = Mails("SystemRenderer", new string[] { "sys" }, 0, -250, 0);
+		// System messages come translated already, with a path or a time as their body; they are
+		// notices that hide by themselves.
+		MailRenderer sys = Mails("SystemRenderer", new string[] { "sys" }, 0, -250, 3);
 		sys.translateBody = false;
 		sys.translateSubject = false;
 		Mails("OverlayRenderer", new string[] { "over", "letter" }, 0, 0, 0);
@@ -148,7 +149,7 @@ public static class GuiScene
 		Ui.Label("episodeNr", thumb.transform, 40, 20, "", null, 30, 30);
 		list.itemPrototype = proto;
 		sdr.list = list;
-		sdr.okBtn = Ui.Button("SavegameOk", dlg.transform, 300, -260, "mb.ok", sdr.OnBtnOk);
+		sdr.okBtn = Ui.Button("SavegameOk", dlg.transform, 300, -260, null, sdr.OnBtnOk);
 		sdr.toggleDelBtn = Ui.Button("SavegameDelete", dlg.transform, 0, -260, "menu.sgdlg.delete", sdr.OnToggleDel);
 		Ui.Button("SavegameCancel", dlg.transform, -300, -260, "mb.cancel", sdr.OnBtnCancel);
 		sdr.episodeColors = new Color[] { Color.gray, Color.green, Color.yellow };

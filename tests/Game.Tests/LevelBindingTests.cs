@@ -42,7 +42,7 @@ public class LevelBindingTests
 	public void StickHintsFollowPickupInspectAndGameModeAndSurviveLoading() {
 		string[] shows = Shows("click Woodpile", "wait 2", "show", "key Escape", "show", "click Continue", "wait 1", "show",
 			"click Item_stick", "wait 0.5", "key Space", "wait 2", "show",
-			"key Escape", "click Save", "click New Savegame", "type hints", "click SavegameOk", "wait 1", "key Space", "wait 1",
+			"key Escape", "click Save", "click New Savegame", "type hints", "click SavegameOk", "wait 1", "key Escape",
 			"click ExitToMenu", "wait 3", "click Load", "click hints", "click SavegameOk", "wait 4", "show");
 		Assert.Contains("text TutItemText \"Click the stick to look at it.\"", shows[1]);
 		Assert.DoesNotContain("TutItemText", shows[2]);

@@ -6,7 +6,7 @@ using Xunit;
 public class SaveTests
 {
 	static string[] SaveAs(string name, string slot = "New Savegame") {
-		return new string[] { "key Escape", "click Save", "wait 0.5", "click " + slot, "type " + name, "click SavegameOk", "wait 1", "key Space", "wait 1", "click Continue", "wait 0.5" };
+		return new string[] { "key Escape", "click Save", "wait 0.5", "click " + slot, "type " + name, "click SavegameOk", "wait 1" };
 	}
 
 	static string[] Steps(params string[][] parts) {
@@ -23,6 +23,8 @@ public class SaveTests
 			string s = play.Run(Steps(LevelTests.NewGame, new[] { "key Escape", "click Save", "wait 0.5", "show", "click New Savegame", "type Fo-rest!?", "click SavegameOk", "wait 1", "show" }));
 			string[] shows = LevelTests.Shows(s);
 			Assert.Contains("text labelText \"New Savegame\"", shows[0]);
+			Assert.Contains("button SavegameOk \"Save\"", shows[0]);
+			Assert.Contains("mode: InGame", shows[1]);
 			Assert.Contains("text SystemRendererTitle \"Game saved\"", shows[1]);
 			Assert.Contains("peek_n=\"Fo-rest\"", File.ReadAllText(Path.Combine(Saves(play), "Game000.dat")));
 			byte[] png = File.ReadAllBytes(Path.Combine(Saves(play), "Game000.dap"));
@@ -48,6 +50,7 @@ public class SaveTests
 			string list = shows[0];
 			Assert.True(list.IndexOf("\"Beta\"") < list.IndexOf("\"Autosave\"") && list.IndexOf("\"Autosave\"") < list.IndexOf("\"Alpha\""));
 			Assert.Contains("image thumb 160x90", list);
+			Assert.Contains("button SavegameOk \"Load\"", list);
 			Assert.DoesNotContain("\"Alpha\"", shows[1]);
 			Assert.False(File.Exists(Path.Combine(Saves(play), "Game000.dat")) || File.Exists(Path.Combine(Saves(play), "Game000.dap")));
 			Assert.Contains("scene: 00-Pilot-Intro", shows[2]);
