@@ -26,8 +26,9 @@ public class Pixelation : MonoBehaviour {
 		capturing = true;
 		yield return new WaitForEndOfFrame();
 
-		// No renderer runs here, so the capture is a blank image of the screen's size.
 		Texture2D shot = new Texture2D(Screen.width, Screen.height);
+		shot.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
+		shot.Apply();
 		int w = Mathf.Max(1, shot.width / SCALE);
 		int h = Mathf.Max(1, shot.height / SCALE);
 		Color[] pixels = new Color[w * h];

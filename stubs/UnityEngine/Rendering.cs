@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine's rendering assets and components: Texture/Texture2D (real pixel
 // arrays, PNG through StbImageSharp/StbImageWriteSharp), Sprite, Shader, Material, Renderer,
 // MeshRenderer, Light, TextMesh, TextAsset and Resources (files in a Resources folder beside the
-// program). Nothing is drawn.
+// program). Nothing is drawn, so ReadPixels finds nothing on the screen and leaves the pixels as
+// they are.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -66,6 +67,9 @@ namespace UnityEngine
 		static void checkMip(int miplevel) {
 			if (miplevel != 0) throw new ArgumentException("Only mip level 0 is kept by this stand-in, not " + miplevel);
 		}
+
+		/// <summary>Copies what the renderer has drawn in source: nothing here, so the pixels stay as they are.</summary>
+		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true) { }
 
 		/// <summary>Nothing to upload: the pixels are the texture.</summary>
 		public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false) { }
