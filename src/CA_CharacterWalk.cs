@@ -22,9 +22,7 @@ public class CA_CharacterWalk : CutsceneAction
             this.done = true;
             return;
         }
-        // Passes localPosition, which equals the world point only when the target has no offset
-        // parent.
-        this.character.goToPosition(targetPosition.localPosition, new Utils.Callback(onTravelComplete));
+        this.character.goToPosition(targetPosition.position, new Utils.Callback(onTravelComplete));
     }
 
     protected void onTravelComplete()

@@ -47,9 +47,8 @@ public class Cocoon : MonoBehaviour {
 		}
 		
 		Color c = glitter.GetColor("_TintColor");
-		// With 4 enemies total and 1 still active, the alpha is 0.25. With no enemies at Start
-		// this divides zero by zero.
-		c.a = numEnemiesAlive / numEnemiesTotal;
+		// With 4 enemies total and 1 still active, the alpha is 0.25; with none at Start it is 0.
+		c.a = numEnemiesTotal > 0 ? numEnemiesAlive / numEnemiesTotal : 0f;
 		glitter.SetColor("_TintColor",c);
 	}
 	

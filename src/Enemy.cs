@@ -97,13 +97,13 @@ public class Enemy : Touchable
 		}
 		
 		// Zero means the countdown has finished. Setting it to negative infinity blocks further
-		// attacks until the coroutine sets a new delay; Max(0, ...) never lowers it below zero.
+		// attacks until the coroutine sets a new delay.
 		if ( nextAttackIn == 0 ) {
 			StartCoroutine( update_attackanimate() );
 			
 			nextAttackIn = float.NegativeInfinity;
 		}
-		else if ( isInAttackRange && Game.mode == Game.Mode.InGame ) {
+		else if ( nextAttackIn > 0 && isInAttackRange && Game.mode == Game.Mode.InGame ) {
 			// The countdown runs only while the player is in range and in plain InGame mode.
 			nextAttackIn = Mathf.Max(0, nextAttackIn - Time.deltaTime);
 			

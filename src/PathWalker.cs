@@ -158,10 +158,12 @@ public class PathWalker : AIPath
 		// Set far past the 100 clamp so the walker counts as standing and the idle check keeps
 		// holding until real movement wears it down.
 		standingSince = 99999;
-		// The callback is cleared before the next trip, so it fires at most once per goToPosition.
-		if (travelCompleteCustomCallBack != null) {
-			travelCompleteCustomCallBack ();
-			travelCompleteCustomCallBack = null;
+		// The callback is cleared before it runs, so it fires at most once per goToPosition and may
+		// start the next trip with a callback of its own.
+		Utils.Callback callBack = travelCompleteCustomCallBack;
+		travelCompleteCustomCallBack = null;
+		if (callBack != null) {
+			callBack ();
 		}
 	}
 

@@ -26,8 +26,9 @@ public class Progressbar : MonoBehaviour {
 	}
 
 	public void setProgress(int current, int max, string currentStep = "") {
-		// max of 0 gives infinity or NaN; infinity clamps to a full bar.
-		setProgress (((float)current) / ((float)max), currentStep);
+		// max of 0 gives an infinity, which clamps; current equal to max is a full bar, 0 of 0
+		// included.
+		setProgress (current == max ? 1f : ((float)current) / ((float)max), currentStep);
 	}
 
 	void Start () {
@@ -35,8 +36,11 @@ public class Progressbar : MonoBehaviour {
 			container = GetComponent<RectTransform> ();
 		}
 		if (scaler == null) {
-			// GetComponentInChildren also finds this object's own RectTransform first.
-			scaler = GetComponentInChildren<RectTransform> ();
+			// GetComponentsInChildren lists this object's own RectTransform first, then the first
+			// child's.
+			RectTransform[] rects = GetComponentsInChildren<RectTransform> ();
+			if (rects.Length > 1)
+				scaler = rects [1];
 		}
 	}
 }

@@ -78,8 +78,10 @@ public class TutorialDisplayObject : MonoBehaviour {
 		DataList store = savegame.getStore(this, string.Empty);
 		if (read) {
 			try {
-				// Unknown or corrupt stored values are ignored and the current state is kept.
+				// Unknown or corrupt stored values are ignored and the current state is kept. The
+				// display follows the read state even when it equals the current one.
 				state = (State)System.Enum.Parse(typeof(State), store.getValAsString("state", State.Created.ToString()));
+				updateActivityState();
 			} catch {}
 		} else {
 			store.setVal("state", _state.ToString());
@@ -88,9 +90,7 @@ public class TutorialDisplayObject : MonoBehaviour {
 
 	public void show() {
 		if (TheGameSettings.inst.showTutorial) {
-			// Sets the field directly, which skips updateActivityState, so the state change alone
-			// decides activation.
-			_isRendering = true;
+			isRendering = true;
 			state = State.Visible;
 		} else {
 			hide();

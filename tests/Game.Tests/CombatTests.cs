@@ -82,10 +82,18 @@ public class CombatTests
 		Game.mode = Game.Mode.InGame;
 		Engine.Run(5);
 		Assert.True(Character.player.health < 5);
+
+		// An attack animation shorter than the enemy's wind-up: idle again, it still waits its delay.
+		zombie = Level();
+		zombie.attackState = "hit";
+		Character.player.transform.position = new Vector3(-2.5f, 0, -2);
+		for (int i = 0; i < 300 && !zombie.isState("hit"); i++) Engine.Frame();
+		Engine.Run(0.55f);
+		Assert.True(zombie.isIdle);
 	}
 
 	/// <summary>The host's level with its GUI, built in this process; returns its enemy.</summary>
-	static Character Level() {
+	internal static Character Level() {
 		Game.props = null;
 		SaveGame.current = new SaveGame();
 		Game.mode = Game.Mode.InGame;

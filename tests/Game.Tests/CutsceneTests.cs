@@ -85,7 +85,11 @@ public class CutsceneTests
 				CA_ShowHide sh = go.AddComponent<CA_ShowHide>();
 				sh.slides.Add(s);
 				sh.slides.Add(new CA_ShowHide.Slide { target = still, duration = 0.1f, hideAfterTime = false, fade2DInTime = 0.2f });
-				go.AddComponent<CA_CharacterWalk>().targetPosition = GameObject.Find("Clearing").transform;
+				GameObject glade = Ui.Obj("Glade");
+				glade.transform.position = new Vector3(2, 0, 0);
+				GameObject spot = Ui.Obj("GladeSpot", glade.transform);
+				spot.transform.localPosition = new Vector3(0, 0, 0.5f);
+				go.AddComponent<CA_CharacterWalk>().targetPosition = spot.transform;
 				go.AddComponent<CA_SwitchCam>().targetCamera = GameObject.Find("Camera2").GetComponent<Camera>();
 				GameObject zoom = Ui.Obj("ZoomCamera");
 				Camera zc = zoom.AddComponent<Camera>();
@@ -284,7 +288,8 @@ public class CutsceneTests
 				Ui.Rect("Hidden", list.transform, 0, 50, 100, 99).SetActive(false);
 				Ui.Rect("B", list.transform, 0, 50, 100, 20);
 				bar = Ui.Rect("Bar", null, 0, 0, 200, 20);
-				bar.AddComponent<Progressbar>().scaler = Ui.Rect("Fill", bar.transform, 0, 0, 200, 20).GetComponent<RectTransform>();
+				bar.AddComponent<Progressbar>();
+				Ui.Rect("Fill", bar.transform, 0, 0, 200, 20);
 				bar.GetComponent<Progressbar>().label = Ui.Label("Step", bar.transform, 0, 0, "");
 			});
 			Engine.Run(0.3f);
@@ -323,7 +328,10 @@ public class CutsceneTests
 			Assert.Equal(70f, list.GetComponent<RectTransform>().sizeDelta.y);
 			bar.GetComponent<Progressbar>().setProgress(1, 4, "step");
 			Assert.Equal(50f, bar.transform.GetChild(0).GetComponent<RectTransform>().sizeDelta.x);
+			Assert.Equal(200f, bar.GetComponent<RectTransform>().sizeDelta.x);
 			Assert.Equal("step", bar.GetComponentInChildren<Text>().text);
+			bar.GetComponent<Progressbar>().setProgress(0, 0);
+			Assert.Equal(200f, bar.transform.GetChild(0).GetComponent<RectTransform>().sizeDelta.x);
 		});
 		Assert.DoesNotContain("Exception", log);
 	}

@@ -74,6 +74,12 @@ public class LevelBindingTests
 			Game.mode = Game.Mode.InGame;
 			Assert.NotNull(GameObject.Find("TutDrop"));
 			Assert.NotNull(GameObject.Find("TutDropArrow"));
+			// A shown hint switched off from outside, as a panel does to its bound hints, comes back
+			// with a load of the same state.
+			SaveGame.fireSaveGameSaveNotification();
+			GameObject.Find("TutDrop").SetActive(false);
+			SaveGame.fireSaveGameLoadNotification();
+			Assert.NotNull(GameObject.Find("TutDrop"));
 		});
 	}
 

@@ -50,6 +50,15 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void AWalkStartedOnArrivalReportsItsOwnArrival() {
+		CombatTests.Level();
+		bool arrived = false;
+		Character.player.goToPosition(new UnityEngine.Vector3(2, 0, 0.5f), () => Character.player.goToPosition(new UnityEngine.Vector3(1, 0, 1), () => arrived = true));
+		UnityEngine.Engine.Run(5);
+		Assert.True(arrived);
+	}
+
+	[Fact]
 	public void HotspotChecksDistanceThenGivesItsItemMailAndFollowUpAndStaysUsed() {
 		string s = InLevel("click Chest", "wait 1", "show", "key Space", "wait 1", "click Clearing", "wait 3", "click Chest", "wait 1", "show",
 			"key Space", "wait 1", "click Sign", "wait 1", "show", "key Space", "wait 1", "show");
