@@ -20,10 +20,11 @@ public class ListMaker2 : MonoBehaviour {
 		} 
 		set { 
 			// Switching to single selection re-selects the first selected item, which clears the
-			// others; with nothing selected select gets null and throws.
+			// others; with nothing selected there is nothing to clear.
 			if (value != _allowMultiple) {
 				_allowMultiple = value;
-				select(firstSelected);
+				if (firstSelected != null)
+					select(firstSelected);
 			}
 		} 
 	}

@@ -11,7 +11,7 @@ public class Mail {
 	[XmlAttribute("read")]
 	public bool read = false;
 
-	[XmlAttribute("mbAs")]
+	[XmlArray("mbAs")]
 	public string[] mbAnswers;
 	
 	[XmlAttribute("mbR")]
@@ -80,9 +80,7 @@ public class Mail {
 	/// Date(!!) wird grundsätzlich NICHT verglichen.
 	/// </summary>
 	public bool ContentEquals(Mail m) {
-		// Array Equals compares references, so two mails with equal answer texts in separate
-		// arrays count as different.
-		return	(mbAnswers == null ? m.mbAnswers == null : mbAnswers.Equals(m.mbAnswers)) &&
+		return	(mbAnswers == null ? m.mbAnswers == null : m.mbAnswers != null && System.Linq.Enumerable.SequenceEqual(mbAnswers, m.mbAnswers)) &&
 				(mbReturn  == null ?   m.mbReturn == null :  mbReturn.Equals(m.mbReturn)) &&
 				 bodyLID           .Equals(m.bodyLID)		&&
 				 icon              .Equals(m.icon)			&&
@@ -95,8 +93,6 @@ public class Mail {
 
 	public override string ToString ()
 	{
-		// string.Format gets an already concatenated string, so a brace in any field makes it
-		// throw FormatException.
-		return string.Format ("[Mail type=" + type +",read=" + read + "subj:" + subjectLID + ",body:" + bodyLID + ",debug:" + debugInfo + ",speaker:" + speakerName + "]");
+		return string.Format ("[Mail type={0},read={1}subj:{2},body:{3},debug:{4},speaker:{5}]", type, read, subjectLID, bodyLID, debugInfo, speakerName);
 	}
 }

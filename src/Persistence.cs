@@ -50,7 +50,7 @@ public class Persistence : MonoBehaviour {
 		GameObject xGameObject = reference as GameObject;
 		// While the player is on the way to an entry point, its saved state is neither written nor
 		// read, so the entry point decides the placement.
-		if (xGameObject == Character.player && Character.nextEntryPoint.Length > 0) {
+		if (Character.player != null && xGameObject == Character.player.gameObject && Character.nextEntryPoint.Length > 0) {
 			return;
 		}
 		

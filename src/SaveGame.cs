@@ -39,7 +39,7 @@ public class SaveGame
 
     /// <summary>
     /// Tries basename plus a three-digit counter, for example "Game000.dat", then "Game001.dat",
-    /// and stops at the first name that does not exist or once the counter reaches 99.
+    /// and stops at the first name that does not exist or after "Game099.dat".
     /// </summary>
     public static string placeNewSavegame(string basename, string extension)
     {
@@ -51,7 +51,7 @@ public class SaveGame
             i++;
             Debug.Log("Looking for new File: " + savegame);
         }
-        while (DataUtils.exists(savegame) && i < 99);
+        while (DataUtils.exists(savegame) && i < 100);
 
         return savegame;
     }
@@ -178,7 +178,11 @@ public class SaveGame
                                         }
                                         else if (r.Name.Equals("peek_d"))
                                         {
-                                            DateTime.TryParse(r.Value, out this.datetime);
+                                            DateTime peekDate;
+                                            if (DateTime.TryParse(r.Value, out peekDate))
+                                            {
+                                                this.datetime = peekDate;
+                                            }
                                         }
                                         else if (r.Name.Equals("peek_n") && r.Value.Length > 0)
                                         {

@@ -88,6 +88,30 @@ public class SaveTests
 			Assert.Contains("scene: MainFatalError", shows[2]);
 		}
 	}
+
+	[Fact]
+	public void SavedMailsKeepAnswersWithSpacesAndMatchByContent() {
+		SaveGame.current = new SaveGame();
+		Mail asked = SaveGame.current.addOnce(new Mail("DIALOG", string.Empty, "level.chest", -1, new[] { "Yes, please", "No" }));
+		Assert.Same(asked, SaveGame.current.addOnce(new Mail("DIALOG", string.Empty, "level.chest", -1, new[] { "Yes, please", "No" })));
+		SaveGame.current.__saveFile("_mails_");
+		Assert.Equal(new[] { "Yes, please", "No" }, SaveGame.__loadFile("_mails_").mailbox[0].mbAnswers);
+	}
+
+	[Fact]
+	public void SlotListTakesASelectionWhileNothingIsSelected() {
+		ListMaker2 list = null;
+		Play.Scene(() => {
+			list = Ui.Obj("Slots").AddComponent<ListMaker2>();
+			list.container = Ui.Rect("Rows", list.transform, 0, 0, 300, 200).GetComponent<RectTransform>();
+			list.itemPrototype = Ui.Rect("Row", list.transform, 0, 0, 300, 40);
+			list.itemPrototype.AddComponent<UnityEngine.UI.Text>();
+		});
+		ListMaker2.ListItem a = new ListMaker2.ListItem("a"), b = new ListMaker2.ListItem("b");
+		list.populateList(new[] { a, b });
+		list.selected = new System.Collections.Generic.List<ListMaker2.ListItem> { b };
+		Assert.True(b.isSelected && !a.isSelected && list.allowMultiple);
+	}
 }
 
 public class PersistenceTests
@@ -148,5 +172,15 @@ public class PersistenceTests
 		Assert.False(behaviour.enabled || renderer.enabled || box.enabled);
 		Assert.True(link.deleteConnection);
 		Assert.False(loose.activeSelf);
+	}
+
+	[Fact]
+	public void ThePlayersPlaceIsNeitherKeptNorRestoredOnTheWayToAnEntryPoint() {
+		CombatTests.Level();
+		Vector3 unset = new Vector3(9, 9, 9);
+		Character.nextEntryPoint = "Lookout";
+		SaveGame.fireSaveGameSaveNotification();
+		Character.nextEntryPoint = string.Empty;
+		Assert.Equal(unset, SaveGame.current.getStore(Character.player.gameObject).getVal("pos", unset));
 	}
 }
