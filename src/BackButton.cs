@@ -27,12 +27,12 @@ public class BackButton : MonoBehaviour {
 	public void OnBtnEscape() {
 
 		// Shared static timestamp debounces Escape across all back buttons for one second.
-		if (Time.timeSinceLevelLoad-lastEvent<1) return;
+		if (Time.time-lastEvent<1) return;
 
 		// Inactive or non-interactable buttons ignore Escape.
 		if (gameObject.activeInHierarchy && b!=null && b.interactable) {
 			b.onClick.Invoke();
-			lastEvent = Time.timeSinceLevelLoad;
+			lastEvent = Time.time;
 			Debug.Log("Escape key invokes "+gameObject.name+".onclick");
 		}
 	}

@@ -53,12 +53,12 @@ public class Lang{
 
 			if (activePack.textfile){
                 words.Clear();
-                // Line format is "key value". Lines that are empty or start with ';' are skipped.
+                // Line format is "key value". Lines that are empty, start with ';' or hold no space
+                // are skipped.
                 string[] lines = System.Text.RegularExpressions.Regex.Split(activePack.textfile.text, "\r\n|\r|\n");
                 foreach (string line in lines)
                 {
-                    if (line.Length == 0 || line.StartsWith(";")) { continue; }
-                    // A line with no space makes IndexOf return -1, and Substring then throws.
+                    if (line.Length == 0 || line.StartsWith(";") || line.IndexOf(" ") < 0) { continue; }
                     string key = line.Substring(0, line.IndexOf(" "));
                     string value2 = line.Substring(line.IndexOf(" ") + 1);
 					value2 = value2.Replace("\\n", "\n");

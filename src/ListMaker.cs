@@ -42,9 +42,8 @@ public class ListMaker : MonoBehaviour {
 		GameObject list = gameObject;
 
 		Vector3 lsz = list.GetComponent<RectTransform> ().sizeDelta;
-		// List height is half an item's height per item, while items are spaced a full height
-		// apart below.
-		lsz.y = items.Count * (proto.GetComponent<RectTransform> ().sizeDelta.y / 2f);
+		// List height is one item's height per item, as items are spaced a full height apart below.
+		lsz.y = items.Count * proto.GetComponent<RectTransform> ().sizeDelta.y;
 		list.GetComponent<RectTransform> ().sizeDelta = lsz;
 		for (int i = 0; i < items.Count; ++i) {
 			ListItem li = items [i];

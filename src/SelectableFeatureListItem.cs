@@ -23,10 +23,9 @@ public class SelectableFeatureListItem : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Starts as an empty array rather than null, so the FindObjectsOfType in Awake only runs after
-	/// an OnDestroy has set it to null.
+	/// Filled by the first Awake of a scene; OnDestroy sets it back to null for the next scene.
 	/// </summary>
-	private static SelectableFeatureListItem[] all = new SelectableFeatureListItem[0];
+	private static SelectableFeatureListItem[] all = null;
 
 	void Awake()
 	{

@@ -69,26 +69,33 @@ public class MenuTests
 	[Fact]
 	public void LanguageRulesFallBackToTheFirstPackAndMarkMissingKeys() {
 		Game.props = new GameDefinition.GameProperties();
-		Game.props.translations.Add(new LangPack { code = "de", textfile = new TextAsset("menu.new Neues Spiel\n; note\n\n@name Deutsch") });
+		Game.props.translations.Add(new LangPack { code = "de", textfile = new TextAsset("menu.new Neues Spiel\n; note\n\nmenu.nospace\n@name Deutsch") });
 		Game.props.translations.Add(new LangPack { code = "en", textfile = new TextAsset("menu.new New Game") });
 		Lang.code = "en";
 		Lang.code = "xx";
 		Assert.Equal("de", Lang.code);
 		Assert.Equal("Neues Spiel", Lang.get("menu.new"));
 		Assert.Equal("!menu.load!", Lang.get("menu.load"));
+		Assert.Equal("!menu.nospace!", Lang.get("menu.nospace"));
 		Assert.Equal(string.Empty, Lang.get(string.Empty));
 		Assert.Contains("name=Deutsch", Lang.getMeta());
 		Game.props = null;
 	}
 
-	[Fact]
-	public void PromoCodePanelFiltersKeysAndAnswersEachKindOfCode() {
+	/// <summary>The main menu scene built in this process, past its first second.</summary>
+	static MainMenu Menu() {
 		MainMenu mm = null;
 		Game.props = null;
 		TheGameSettings.inst.allowFeedback = false;
 		Game.settings.languagePicked = true;
 		Play.Scene(() => { MenuScene.Build(); mm = Object.FindObjectOfType<MainMenu>(); });
 		Engine.Run(1);
+		return mm;
+	}
+
+	[Fact]
+	public void PromoCodePanelFiltersKeysAndAnswersEachKindOfCode() {
+		MainMenu mm = Menu();
 		Lang.code = "en";
 		for (int i = 0; i < 7; i++) mm.OnEdgeClickUR();
 		Assert.True(mm.canvasMain.activeSelf && !mm.canvasCode.activeSelf);
@@ -110,6 +117,22 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void LanguagePickerFitsItsRowsAndTheHiddenFeatureItemFollowsTheLanguage() {
+		MainMenu mm = Menu();
+		SelectableFeatureListItem puddle = mm.canvasSettings.GetComponentInChildren<SelectableFeatureListItem>(true);
+		Assert.False(puddle.gameObject.activeSelf);
+		foreach (string code in new[] { "en", "de" }) {
+			Lang.code = code;
+			mm.OnBtnSettings();
+			Assert.Equal(Lang.get("menu.enableFeature").Replace("%1", Lang.get("menu.puddleJump")), puddle.GetComponentInChildren<Text>(true).text);
+		}
+		mm.OnBtnSettings_Lang();
+		RectTransform list = mm.canvasPicker.GetComponentInChildren<ListMaker>().GetComponent<RectTransform>();
+		Assert.Equal(Game.props.translations.Count * 40f, list.sizeDelta.y);
+		Lang.code = "en";
+	}
+
+	[Fact]
 	public void PuddleJumpStaysHiddenAndTheShortcutStaysLockedWithoutACode() {
 		using (Play play = new Play()) {
 			string s = play.Run(LevelTests.Concat(Booted, new[] { "click Settings", "show", "click Back", "click New", "wait 3", "click Shortcut", "wait 1", "show" }));
@@ -121,7 +144,9 @@ public class MenuTests
 	[Fact]
 	public void ExitFadesThenQuitsCreditsAndDiscussOnlineOpenTheirPages() {
 		using (Play play = new Play()) {
-			string s = play.Run(LevelTests.Concat(Booted, new[] { "click DiscussOnline", "click Credits", "wait 3", "show", "click Next", "click Next", "click Next", "wait 3", "click Exit", "wait 1", "show" }));
+			string s = play.Run(LevelTests.Concat(Booted, new[] { "click Settings", "wait 4", "key Escape", "click DiscussOnline", "click Credits", "wait 3", "show",
+				"click Next", "click Next", "click Next", "wait 3", "click Settings", "key Escape", "click Exit", "wait 1", "show" }));
+			Assert.Contains("Escape key invokes Back.onclick", Play.After(s, "click Settings"));
 			Assert.Contains("OpenURL: http://support.studio.example", s);
 			Assert.Contains("scene: FullCredits", LevelTests.Shows(s)[0]);
 			Assert.True(s.IndexOf("ScreenFader: fade to black (0.5s)") < s.IndexOf("Application.Quit"));
