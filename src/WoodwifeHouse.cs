@@ -52,6 +52,8 @@ public class WoodwifeHouse : FeaturedTouchablePointOfInterest {
 	private System.Collections.IEnumerator newRandomRotation() {
 		if( GetComponent<Character>().isState("broom") ) {
 			yield return new WaitForSeconds(0.4f);
+			// A dialog begun during the wait stops the sway and starts it again when it ends.
+			if( !GetComponent<Character>().isState("broom") ) yield break;
 			iTween.RotateBy(gameObject, iTween.Hash(
 				"amount", new Vector3(0, UnityEngine.Random.Range(-0.2f, 0.2f), 0),
 				"time", 1.0f,

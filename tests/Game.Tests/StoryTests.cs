@@ -308,6 +308,12 @@ public class StoryTests
 	public void WoodsDropRepliesAlternatingLinesOnceOnlyTalksAndThe18SaveFix() {
 		using (new Home()) {
 			WoodwifeHouse wife = null; WoodmanCreek man = null;
+			// A click while her sway waits to turn: she turns to the player and stays so.
+			Scene(() => { Walker("Player", 0, 0, true); wife = Woodwife(); });
+			wife.enabled = true;
+			Click(wife);
+			Engine.Run(1);
+			Assert.InRange(wife.transform.eulerAngles.y, 269f, 271f);
 			Scene(() => { Walker("Player", 0, 0, true); wife = Woodwife(); man = Woodman(); },
 				new LangPack { code = "story", textfile = new TextAsset("woodwife.drop.skull Away with it!\nwoodman.drop.skull A skull?") });
 			wife.enabled = man.enabled = true; // as the scene's follow-ups enable them
