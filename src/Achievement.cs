@@ -84,7 +84,7 @@ public class Achievement : MonoBehaviour {
 				PlayGamesPlatform.Instance.Events.FetchAllEvents(GooglePlayGames.BasicApi.DataSource.ReadCacheOrNetwork, delegate (GooglePlayGames.BasicApi.ResponseStatus status, List<GooglePlayGames.BasicApi.Events.IEvent> events) {
 					Debug.Log("Fetched Google events: " + status);
 					foreach(GooglePlayGames.BasicApi.Events.IEvent ev in events) {
-						cachedEvents.Add(new EventCache(ev.Id));
+						if(ev.CurrentCount > 0) cachedEvents.Add(new EventCache(ev.Id));
 						Debug.Log("- G-Event: " + ev.Id + "=" + ev.CurrentCount);
 					}
 					
@@ -125,6 +125,7 @@ public class Achievement : MonoBehaviour {
 		
 		if(Social.Active is PlayGamesPlatform) {
 			PlayGamesPlatform.Instance.Events.IncrementEvent(eventID, 1);
+			cachedEvents.Add(new EventCache(eventID));
 		} else {
 			DataList s = SaveGame.current.getStore("flags");
 			// Any value from 1 to 254 counts as recorded, because hasEvent only checks for a value

@@ -77,8 +77,7 @@ public class Feedback {
 			handleResult(w.text);
 		}
 		
-		// A server error still reports true here; only a missing identifier reports false.
-		if(whenDone != null) whenDone(this,true);
+		if(whenDone != null) whenDone(this,string.IsNullOrEmpty(w.error));
 		
 		if(host != null) host.done();
 	}

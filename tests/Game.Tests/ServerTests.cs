@@ -70,6 +70,12 @@ public class ServerTests
 			string s = play.Run("click English", "click Yes", "wait 3");
 			Assert.Contains("Warning: Feedback submission failed.", s);
 		}
+		bool? delivered = null;
+		TheGameSettings.inst.allowFeedback = true;
+		Play.Scene(() => new Feedback(1, "x", (f, ok) => delivered = ok).submit());
+		for (int i = 0; i < 600 && delivered == null; i++) UnityEngine.Engine.Frame();
+		TheGameSettings.inst.allowFeedback = false;
+		Assert.False(delivered);
 	}
 
 	[Fact]

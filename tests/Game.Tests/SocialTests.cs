@@ -82,6 +82,9 @@ public class SocialTests
 		Achievement.syncEventCache();
 		Assert.True(Achievement.hasEvent("ev.online"));
 		Assert.False(Achievement.hasEvent("ev.other"));
+		PlayGamesPlatform.Instance.Events.IncrementEvent("ev.defined", 0); // defined on the service, never triggered
+		Achievement.syncEventCache();
+		Assert.False(Achievement.hasEvent("ev.defined"));
 		PlayGamesPlatform.Instance.SignOut();
 		Social.Active = null;
 		Achievement.syncEventCache();
