@@ -23,8 +23,9 @@ public class ListMaker2 : MonoBehaviour {
 			// others; with nothing selected there is nothing to clear.
 			if (value != _allowMultiple) {
 				_allowMultiple = value;
-				if (firstSelected != null)
-					select(firstSelected);
+				ListItem first = firstSelected;
+				if (first != null)
+					select(first);
 			}
 		} 
 	}
