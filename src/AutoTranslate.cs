@@ -19,7 +19,7 @@ public class AutoTranslate : MonoBehaviour {
 		// An empty key leaves the Text unchanged.
 		if (key.Length == 0) return;
 
-		Text text = GetComponent(typeof(Text)) as Text;
+		Text text = GetComponent<Text>();
 		if (text == null) return;
 
 		text.text = Lang.get(key) + postfix;

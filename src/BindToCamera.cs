@@ -32,7 +32,7 @@ public class BindToCamera : MonoBehaviour
         {
             if(component is AudioSource)
             {
-                ((AudioSource)component).mute = this.target.enabled ? false : true;
+                ((AudioSource)component).mute = !this.target.enabled;
             } else
             {
                 component.enabled = this.target.enabled;

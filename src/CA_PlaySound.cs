@@ -18,7 +18,7 @@ public class CA_PlaySound : CutsceneAction
 		// stop all other sounds?
 		if (stopAllAudio) {
 			// Stops every AudioSource in the scene, including the one about to play.
-			foreach (AudioSource s in UnityEngine.Object.FindObjectsOfType(typeof(AudioSource))) {
+			foreach (AudioSource s in UnityEngine.Object.FindObjectsOfType<AudioSource>()) {
 				s.Stop ();
 			}
 		}

@@ -133,7 +133,7 @@ public class Character : PathWalker
 	}
 	
 	public void jumpToEntryPoint() {
-		CharacterEntryPoint[] eps = FindObjectsOfType( typeof(CharacterEntryPoint) ) as CharacterEntryPoint[];
+		CharacterEntryPoint[] eps = FindObjectsOfType<CharacterEntryPoint>();
 		
 		foreach ( CharacterEntryPoint ep in eps ) {
 			if ( nextEntryPoint.Length > 0 && ep.name.Equals(nextEntryPoint) ) {

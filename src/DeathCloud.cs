@@ -74,7 +74,7 @@ public class DeathCloud : MonoBehaviour {
 		GradientColorKey[] gc = currentGradient.colorKeys;
 	
 		// Only the first gradient key is recoloured, and the light takes the same colour.
-		gc[0].color = colors[(int)(Random.Range(0,colors.Length))];
+		gc[0].color = colors[Random.Range(0,colors.Length)];
 		
 		Gradient g = new Gradient();
 		g.SetKeys(gc,currentGradient.alphaKeys);

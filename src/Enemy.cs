@@ -50,7 +50,7 @@ public class Enemy : Touchable
 		if ( character.gameObject != this.gameObject ) return;
 		
 		if ( deathStain != null ) {
-			GameObject go = Instantiate(deathStain) as GameObject;
+			GameObject go = Instantiate(deathStain);
 			go.transform.position = transform.position;
 		}
 		

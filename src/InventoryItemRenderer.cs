@@ -77,7 +77,7 @@ public class InventoryItemRenderer : GuiPlus {
 	/// </summary>
 	public void onDropItem(string itemKey){
 		 
-		InventoryRenderer ir = ((Transform) transform).GetComponentInParent<InventoryRenderer>();
+		InventoryRenderer ir = transform.GetComponentInParent<InventoryRenderer>();
 		
 		if(ir == null){
 			Debug.LogError("InventoryRenderer missing in parent of "+gameObject.name);

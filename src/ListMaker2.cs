@@ -34,7 +34,7 @@ public class ListMaker2 : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		// A prototype hidden in the hierarchy is not deactivated here.
-		if (((int)itemPrototype.hideFlags & (int)HideFlags.HideInHierarchy)!=0) {
+		if ((itemPrototype.hideFlags & HideFlags.HideInHierarchy)!=0) {
 			return;
 		}
 		itemPrototype.SetActive (false);
@@ -70,7 +70,7 @@ public class ListMaker2 : MonoBehaviour {
 		clear ();
 
 		foreach (ListItem li in items) {
-			GameObject go = (GameObject)Instantiate (itemPrototype);
+			GameObject go = Instantiate (itemPrototype);
 			go.transform.SetParent (container);
 			go.AddComponent<ListItemStorageHelper> ().init(this,li);
 			// Activated after the helper is set, so the helper's Start already sees its item.

@@ -70,7 +70,7 @@ public class Mail {
 	                                                  string.Empty,
 	                                                  bodyLID,
 	                                                  -1,
-	                                                  (string[])null,
+	                                                  null,
 	                                                  string.Empty,
 	                                                  speakerName)
 	{}

@@ -70,8 +70,8 @@ public class MouseInput : InputManager {
 
         Color[] rpixels = result.GetPixels(0);
 
-        float incX = (1.0f / (float)targetWidth);
-        float incY = (1.0f / (float)targetHeight);
+        float incX = (1.0f / targetWidth);
+        float incY = (1.0f / targetHeight);
 
         for (int px = 0; px < rpixels.Length; px++)
             rpixels[px] = source.GetPixel(Mathf.RoundToInt(incX * ((float)px % targetWidth) * source.width), Mathf.RoundToInt(incY * Mathf.Floor(px/ targetWidth) * source.height));

@@ -28,7 +28,7 @@ public class Progressbar : MonoBehaviour {
 	public void setProgress(int current, int max, string currentStep = "") {
 		// max of 0 gives an infinity, which clamps; current equal to max is a full bar, 0 of 0
 		// included.
-		setProgress (current == max ? 1f : ((float)current) / ((float)max), currentStep);
+		setProgress (current == max ? 1f : (float)current / max, currentStep);
 	}
 
 	void Start () {

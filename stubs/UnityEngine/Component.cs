@@ -16,8 +16,6 @@ namespace UnityEngine
 
 		public override string name { get { return _gameObject != null ? _gameObject.name : base.name; } set { if (_gameObject != null) _gameObject.name = value; else base.name = value; } }
 
-		public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
-
 		public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
 
 		public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }

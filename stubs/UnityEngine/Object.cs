@@ -69,13 +69,6 @@ namespace UnityEngine
 			return result.ToArray();
 		}
 
-		public static Object[] FindObjectsOfType(Type type) {
-			List<Object> found = Engine.findObjects(type);
-			Array result = Array.CreateInstance(type, found.Count);
-			for (int i = 0; i < found.Count; i++) result.SetValue(found[i], i);
-			return (Object[])result;
-		}
-
 		internal Object cloneShallow() { return (Object)MemberwiseClone(); }
 	}
 
