@@ -74,8 +74,7 @@ public class CA_ShowHide : CutsceneAction
     /// </summary>
     protected Component findFadeable(GameObject go)
     {
-        Component o = null;
-        o = go.GetComponent<CanvasGroup>();
+        Component o = go.GetComponent<CanvasGroup>();
         if (o != null)
             return o;
         o = go.GetComponent<Graphic>();

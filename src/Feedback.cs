@@ -89,13 +89,10 @@ public class Feedback {
 		
 		if(Features.isDesktop) {
 			// Desktop mode (Linux / Mac / Windows)
-			string macAddresses = string.Empty;
-		
 			foreach (NetworkInterface nic in NetworkInterface.GetAllNetworkInterfaces()) {
 				System.Net.NetworkInformation.PhysicalAddress address = nic.GetPhysicalAddress();
 				if(address.ToString().Trim('0') != string.Empty) {
-					macAddresses =  address.ToString();
-					return macAddresses;
+					return address.ToString();
 				}
 			}
 			

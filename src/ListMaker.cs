@@ -53,7 +53,7 @@ public class ListMaker : MonoBehaviour {
 			Text txt = go.AddComponent < Text > ();
 			Button button = go.AddComponent < Button > ();
 			// GuiPlus is added to every item; its effect lies outside these files.
-			GuiPlus lbl = go.AddComponent < GuiPlus >();
+			go.AddComponent < GuiPlus >();
 
 			// The prototype must carry Button, RectTransform and Text components, or these lookups
 			// come back null.

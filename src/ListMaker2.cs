@@ -173,7 +173,7 @@ public class ListMaker2 : MonoBehaviour {
 		// space, bringing the row to the top.
 		container.anchoredPosition =
 			(Vector2)sr.transform.InverseTransformPoint (container.position)
-			- (Vector2)sr.transform.InverseTransformPoint (helperOf (item).GetComponent<RectTransform> ().position);
+			- (Vector2)sr.transform.InverseTransformPoint (helper.GetComponent<RectTransform> ().position);
 	}
 
 	public class ListItemStorageHelper : MonoBehaviour {

@@ -59,8 +59,7 @@ public class TheGameGlobals : MonoBehaviour {
 	public static string now { get { return System.DateTime.Now.ToString("dd.MM.yyyy HH:mm:ss");} }
 
 	public static string placeScreenshot(string filename = "") {
-		string target = DataUtils.placeDocumentOnDesktop(filename,"screenshots");
-		return target;
+		return DataUtils.placeDocumentOnDesktop(filename,"screenshots");
 	}
 
 	/**
