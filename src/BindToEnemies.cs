@@ -17,27 +17,27 @@ public class BindToEnemies : BindToSomething
     /// </summary>
     protected override bool evaluate()
     {
-        int num = 0;
+        int count = 0;
         // Searches the whole scene every frame.
         foreach(Enemy enemy in FindObjectsOfType<Enemy>())
         {
             if(enemy.isActiveAndEnabled)
             {
-                num++;
+                count++;
             }
         }
 
-        if(this.ifEqual && num == this.than)
+        if(this.ifEqual && count == this.than)
         {
             return true;
         }
 
-        if(this.ifLess && num < this.than)
+        if(this.ifLess && count < this.than)
         {
             return true;
         }
 
-        if(this.ifGreater && num > this.than)
+        if(this.ifGreater && count > this.than)
         {
             return true;
         }

@@ -122,13 +122,13 @@ public class DataUtils {
 		// a wildcard pattern.
 		if (extension.Equals("*")) return fileEntries;
 		
-		List<string> susbList = new List<string>();
+		List<string> matches = new List<string>();
 		foreach(string fileName in fileEntries) {
 			if (fileName.ToLower().EndsWith(extension)) {
-				susbList.Add(fileName);
+				matches.Add(fileName);
 			}
 		}
-		return susbList.ToArray();
+		return matches.ToArray();
 	}
 	
 	public static DateTime modDate(string placedFilename) {
@@ -257,16 +257,16 @@ public class DataList : List<Data>
 		// and so on, so the Vector3 and Quaternion overloads of getVal must read them back under
 		// the same suffixes.
 		if (value is Vector3) {
-			Vector3 value3 = (Vector3)value;
-			findOrCreate(key + ".x").value = value3.x;
-			findOrCreate(key + ".y").value = value3.y;
-			findOrCreate(key + ".z").value = value3.z;
+			Vector3 vector = (Vector3)value;
+			findOrCreate(key + ".x").value = vector.x;
+			findOrCreate(key + ".y").value = vector.y;
+			findOrCreate(key + ".z").value = vector.z;
 		} else if (value is Quaternion) {
-			Quaternion value4 = (Quaternion)value;
-			findOrCreate(key + ".x").value = value4.x;
-			findOrCreate(key + ".y").value = value4.y;
-			findOrCreate(key + ".z").value = value4.z;
-			findOrCreate(key + ".w").value = value4.w;
+			Quaternion quaternion = (Quaternion)value;
+			findOrCreate(key + ".x").value = quaternion.x;
+			findOrCreate(key + ".y").value = quaternion.y;
+			findOrCreate(key + ".z").value = quaternion.z;
+			findOrCreate(key + ".w").value = quaternion.w;
 		} else {
 			findOrCreate(key).value = value;
 		}

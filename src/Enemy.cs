@@ -116,11 +116,11 @@ public class Enemy : Touchable
 			
 		yield return new WaitForSeconds(0.5f);
 		
-		Character char_p = Character.player;
+		Character player = Character.player;
 		// Assumes the player still exists half a second later; it must be in range at that moment,
 		// not when the attack started.
-		if ( ! char_p.isDying && isInAttackRange ) {
-			char_p.hit( GetComponent<Character>().weapon );
+		if ( ! player.isDying && isInAttackRange ) {
+			player.hit( GetComponent<Character>().weapon );
 		}
 		
 		nextAttackIn = UnityEngine.Random.Range(attackDelayMin, attackDelayMax);

@@ -23,11 +23,11 @@ public class Fader
     /// Progress from 0 to 1. The start value is above 1, so a new Fader does not fade until one of
     /// the fade methods resets it.
     /// </summary>
-    private float i = 11;
+    private float progress = 11;
 
     public void fadeIn(Fader.Function callback = null, float duration = 1.0f)
     {
-        this.i = 0;
+        this.progress = 0;
         this.startAlpha = 0.0f;
         this.endAlpha = 1.0f;
         this.alpha = this.startAlpha;
@@ -37,7 +37,7 @@ public class Fader
 
     public void fadeOut(Fader.Function callback = null, float duration = 1.0f)
     {
-        this.i = 0;
+        this.progress = 0;
         this.startAlpha = 1.0f;
         this.endAlpha = 0.0f;
         this.alpha = this.startAlpha;
@@ -47,7 +47,7 @@ public class Fader
 
     public void fade(float from = 0, float to = 1, float duration = 1.0f, Fader.Function callback = null)
     {
-        this.i = 0;
+        this.progress = 0;
         this.startAlpha = from;
         this.endAlpha = to;
         this.alpha = this.startAlpha;
@@ -83,7 +83,7 @@ public class Fader
     {
         get
         {
-            return this.i <= 1.0d;
+            return this.progress <= 1.0d;
         }
     }
 
@@ -93,8 +93,8 @@ public class Fader
         {
             // Progress grows by deltaTime divided by duration. With duration 2 at 60 fps, that is
             // about 0.0083 per frame, about 120 frames in all. A duration of 0 divides by zero.
-            i += Time.deltaTime * (1 / this.duration);
-            alpha = Mathf.Lerp(this.startAlpha, this.endAlpha, i);
+            progress += Time.deltaTime * (1 / this.duration);
+            alpha = Mathf.Lerp(this.startAlpha, this.endAlpha, progress);
         }
         else
         {

@@ -11,7 +11,7 @@ public class Inventory {
 		private static string DROPPED  		= "D";
 		
 		public enum Action {pickup, drop, inspect};
-		public delegate void ItemCallback(Item Item, Action Action);
+		public delegate void ItemCallback(Item item, Action action);
 		public static event ItemCallback onChangeItem;
 		public Item(string key) {
 			// Each construction registers itself, so creating Items directly rather than through

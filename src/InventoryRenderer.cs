@@ -67,13 +67,13 @@ public class InventoryRenderer : MonoBehaviour {
 		GetComponent<Canvas>().enabled = ( sceneDef.inventory && Game.mode == Game.Mode.InGame && count>0);
 	}
 
-	private void onInventoryItemChange(Inventory.Item Item, Inventory.Item.Action Action)
+	private void onInventoryItemChange(Inventory.Item item, Inventory.Item.Action action)
     {
-        if (Action == Inventory.Item.Action.pickup && soundPickup != null)
+        if (action == Inventory.Item.Action.pickup && soundPickup != null)
         {
             Utils.PlaySound(soundPickup, transform);
         }
-		else if (Action == Inventory.Item.Action.drop && soundDrop != null)
+		else if (action == Inventory.Item.Action.drop && soundDrop != null)
         {
             Utils.PlaySound(soundDrop, transform);
 		}

@@ -60,13 +60,13 @@ public class Lang{
                 {
                     if (line.Length == 0 || line.StartsWith(";") || line.IndexOf(" ") < 0) { continue; }
                     string key = line.Substring(0, line.IndexOf(" "));
-                    string value2 = line.Substring(line.IndexOf(" ") + 1);
-					value2 = value2.Replace("\\n", "\n");
+                    string translation = line.Substring(line.IndexOf(" ") + 1);
+					translation = translation.Replace("\\n", "\n");
 					// << and >> mark highlighted text as Unity rich text size and colour tags.
-					value2 = value2.Replace("<<","<size=16><color=#b68b48>");
-					value2 = value2.Replace(">>","</color></size>");
+					translation = translation.Replace("<<","<size=16><color=#b68b48>");
+					translation = translation.Replace(">>","</color></size>");
                     // A later duplicate key replaces an earlier one.
-                    words[key] = value2;
+                    words[key] = translation;
                 }
 				Debug.Log("Language catalogue loaded successfully. Holding "+words.Count+" entries. \n"+getMeta());
 			} else {

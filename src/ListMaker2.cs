@@ -180,9 +180,9 @@ public class ListMaker2 : MonoBehaviour {
 		public ListMaker2 maker;
 		public ListItem item;
 
-		public ListItemStorageHelper init(ListMaker2 Maker, ListItem Item) {
-			maker = Maker;
-			item = Item;
+		public ListItemStorageHelper init(ListMaker2 maker, ListItem item) {
+			this.maker = maker;
+			this.item = item;
 
 			return this;
 		}
@@ -249,6 +249,6 @@ public class ListMaker2 : MonoBehaviour {
 		public virtual void OnUpdate() {}
 		public virtual void OnClear() {}
 		public virtual void OnClick() {}
-		public virtual void OnClick(ListItemStorageHelper Sender) {}
+		public virtual void OnClick(ListItemStorageHelper sender) {}
 	}
 }

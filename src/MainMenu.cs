@@ -543,10 +543,10 @@ public class MainMenu : MonoBehaviour {
 		public MainMenu mm;
 		public LangPack lang;
 
-		public LangItem(LangPack lp,MainMenu maime) : base(lp.screenName, null,null)
+		public LangItem(LangPack lp,MainMenu mainMenu) : base(lp.screenName, null,null)
 		{
 			lang = lp;
-			mm = maime;
+			mm = mainMenu;
 		}
 
 		/// <summary>

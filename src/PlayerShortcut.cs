@@ -35,7 +35,7 @@ public class PlayerShortcut : Touchable {
 	public Vector3 iconOffset = new Vector3();	// offset from the [center of object + colliderCenter]
 	public bool ownCollider = true;
 
-	private Color c = new Color(1,1,1,1);
+	private Color iconColor = new Color(1,1,1,1);
 	private Rect iconRect = new Rect();
 
 
@@ -136,8 +136,8 @@ public class PlayerShortcut : Touchable {
 		// Goes from 1 down to 0 over the cooldown, then turns negative; Max keeps alpha at its
 		// floor.
 		float cooldown = (flashTimer - Time.time) / cooldownTime;
-		c.b = 1 - (cooldown);
-		if (iconRect.Contains(MouseInput.pos2D)) { c.a = Mathf.Max(0.7f,cooldown); } else { c.a = Mathf.Max(0.3f,cooldown); }
+		iconColor.b = 1 - (cooldown);
+		if (iconRect.Contains(MouseInput.pos2D)) { iconColor.a = Mathf.Max(0.7f,cooldown); } else { iconColor.a = Mathf.Max(0.3f,cooldown); }
 	}
 
 	private void OnTriggerEnter(Collider c) {
@@ -148,7 +148,7 @@ public class PlayerShortcut : Touchable {
 
 	private void OnGUI() {
 		if (canClick) {
-			GUI.color = c;
+			GUI.color = iconColor;
 			GUI.DrawTexture(iconRect, flashIcon);
 		}
 	}

@@ -293,14 +293,14 @@ public class SaveGame
     /// <summary>
     /// Sorts newest first. A later datetime compares as smaller.
     /// </summary>
-    private static int peekCompare(Peek A, Peek B)
+    private static int peekCompare(Peek a, Peek b)
     {
-        if (A.datetime < B.datetime)
+        if (a.datetime < b.datetime)
         {
             return 1;
         }
 
-        if(A.datetime > B.datetime)
+        if(a.datetime > b.datetime)
         {
             return -1;
         }
