@@ -11,7 +11,7 @@ public class CA_SyncPosition : CutsceneAction
     /// A component of exactly 1 keeps that axis at the moving object's current value; e.g. mask
     /// (0,1,0) moves in x and z only.
     /// </summary>
-    public Vector3 axisMask = new Vector3(0, 0, 0);
+    public Vector3 axisMask = Vector3.zero;
 
     public CA_SyncPosition()
     {

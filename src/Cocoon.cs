@@ -33,8 +33,8 @@ public class Cocoon : MonoBehaviour {
 	}
 	
 	void Update () {
-		qStart = Quaternion.AngleAxis(angle,new Vector3(0,0,1));
-		qEnd = Quaternion.AngleAxis(-angle,new Vector3(0,0,1));
+		qStart = Quaternion.AngleAxis(angle,Vector3.forward);
+		qEnd = Quaternion.AngleAxis(-angle,Vector3.forward);
 		
 		Quaternion qLerped = Quaternion.Lerp(qStart,qEnd,(Mathf.Sin(Time.time * speed)+1) / 2.0f);
 		

@@ -23,7 +23,7 @@ public class DrawEmpty : MonoBehaviour
     {
         if (scale.x + scale.y + scale.z == 0)
         {
-            scale = new Vector3(1, 1, 1);
+            scale = Vector3.one;
         }
 
         

@@ -241,5 +241,5 @@ public class MouseInput : InputManager {
 public class PointerData{
 	public Texture2D texture;
 	public string name = string.Empty;
-	public Vector2 hotspot = new Vector2(0,0);
+	public Vector2 hotspot = Vector2.zero;
 }

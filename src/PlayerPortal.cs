@@ -23,7 +23,7 @@ public class PlayerPortal : Touchable
     public float triggerRange = 1.0f;
     public bool useCollisionTrigger = true;
     [Tooltip("Marks the point the player walks to when the portal is clicked.")]
-    public Vector3 offset = new Vector3(0, 0, 0);
+    public Vector3 offset = Vector3.zero;
     /// <summary>
     /// World point the player walks to: the portal's position plus offset, e.g. (3,0,5)+(0,0,-1) =
     /// (3,0,4).

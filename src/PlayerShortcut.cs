@@ -35,7 +35,7 @@ public class PlayerShortcut : Touchable {
 	public Vector3 iconOffset = new Vector3();	// offset from the [center of object + colliderCenter]
 	public bool ownCollider = true;
 
-	private Color iconColor = new Color(1,1,1,1);
+	private Color iconColor = Color.white;
 	private Rect iconRect = new Rect();
 
 
