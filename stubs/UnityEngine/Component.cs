@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine's Component, Behaviour and MonoBehaviour: parts of a GameObject,
 // the scripts' base with enabling and coroutines.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
